@@ -106,7 +106,7 @@ namespace App.Data
                     case LookupStatus.LocalGroup:
                         {
                             ComputerInfo computer = new ComputerInfo();
-                            computer.cng = resolver.cvg.dgw;
+                            computer.Key = resolver.cvg.Text;
 
                             DirectoryEntry de = GetDirectoryEntry( LookupKind.Direct, computer, resolver.cvh );
 

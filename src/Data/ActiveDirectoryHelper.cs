@@ -25,7 +25,7 @@ namespace App.Data
                     return null;
                 }
 
-                if ( account.cua.StartsWith( "S-1-5-21-" ) == true )
+                if ( account.Value.StartsWith( "S-1-5-21-" ) == true )
                 {
                     kind = LookupKind.BySid;
                 }
@@ -44,7 +44,7 @@ namespace App.Data
                         // 名前で検索する場合
                         if ( kind == LookupKind.ByName )
                         {
-                            if ( string.Compare( childDE.Name, account.cua, true ) != 0 )
+                            if ( string.Compare( childDE.Name, account.Value, true ) != 0 )
                             {
                                 continue;
                             }
@@ -62,7 +62,7 @@ namespace App.Data
 
                         // byte[]をSecurity.Principal.IdentityReferenceにセット
                         IdentityReference iref = NtAccountResolver.cwa( sid );
-                        if ( string.Compare( iref.ToString(), account.cua, true ) != 0 )
+                        if ( string.Compare( iref.ToString(), account.Value, true ) != 0 )
                         {
                             continue;
                         }
@@ -76,7 +76,7 @@ namespace App.Data
             }
             else
             {
-                return new DirectoryEntry( AdSearcher.GetWinNtRoot( computer ) + "/" + account.cua );
+                return new DirectoryEntry( AdSearcher.GetWinNtRoot( computer ) + "/" + account.Value );
             }
 
         }
@@ -111,7 +111,7 @@ namespace App.Data
         protected static SearchResult FindOneAtLdapRoot( PropertiesToLoad load, DistinguishedNameSource source, string[] properties )
         {
             DirectoryContext context = new DirectoryContext();
-            context.cud = "LDAP://" + source.cuq;
+            context.Tag = "LDAP://" + source.Row;
 
             using ( AdSearcher searcher = new AdSearcher( context ) )
             {

@@ -20,17 +20,17 @@ namespace App.Data
         {
             this.sizeLimit = sizeLimit;
 
-            if (context.cud == null)
+            if (context.Tag == null)
             {
                 this.Entry = new DirectoryEntry();
             }
-            else if (account.cua == null)
+            else if (account.Value == null)
             {
-                this.Entry = new DirectoryEntry(context.cud);
+                this.Entry = new DirectoryEntry(context.Tag);
             }
             else
             {
-                this.Entry = new DirectoryEntry(context.cud, account.cua, password);
+                this.Entry = new DirectoryEntry(context.Tag, account.Value, password);
             }
 
             // The searcher has to be built on the entry chosen above, so this must follow the
@@ -136,28 +136,28 @@ namespace App.Data
         public AdSearcher()
         {
             AccountInfo account;
-            account.cua = null;
+            account.Value = null;
             DirectoryContext context;
-            context.cud = null;
+            context.Tag = null;
             this.Initialize(context, DefaultSizeLimit, account, null);
         }
 
         public AdSearcher(DirectoryContext context, int sizeLimit)
         {
             AccountInfo account;
-            account.cua = null;
+            account.Value = null;
             this.Initialize(context, sizeLimit, account, null);
         }
 
         public AdSearcher(DirectoryContext context)
         {
             AccountInfo account;
-            account.cua = null;
+            account.Value = null;
             this.Initialize(context, DefaultSizeLimit, account, null);
         }
 
         /// <summary>
-        /// The account is used only when context.cud is set; with a null path the default entry
+        /// The account is used only when context.Tag is set; with a null path the default entry
         /// ignores it.
         /// </summary>
         public AdSearcher(DirectoryContext context, int sizeLimit, AccountInfo account, string password)
@@ -406,7 +406,7 @@ namespace App.Data
         public void SetUserFilter(AccountInfo account)
         {
             this.Searcher.Filter = "(" + "&(ObjectCategory=User)(ObjectClass=Person)"
-                + "(samAccountName=" + EscapeFilterValue(account.cua) + ")" + ")";
+                + "(samAccountName=" + EscapeFilterValue(account.Value) + ")" + ")";
         }
 
         public void SetUsersFilter()
@@ -419,7 +419,7 @@ namespace App.Data
         {
             this.Searcher.Filter = "(" + "&" 
                 + this.GetAccountTypeFilter(true, true, true, machine) 
-                + "(samAccountName=" + EscapeFilterValue(account.cua) + ")" + ")";
+                + "(samAccountName=" + EscapeFilterValue(account.Value) + ")" + ")";
         }
         
         /// <summary>
@@ -429,9 +429,9 @@ namespace App.Data
         /// </summary>
         public void SetAccountFilter(bool group, bool alias, bool user, bool machine, AccountInfo account)
         {
-            if (account.cua != "")
+            if (account.Value != "")
             {
-                this.Searcher.Filter = "(" + "&" + this.GetAccountTypeFilter(group, alias, user, machine) + "(samAccountName=" + EscapeFilterValue(account.cua) + "*" + ")" + ")";
+                this.Searcher.Filter = "(" + "&" + this.GetAccountTypeFilter(group, alias, user, machine) + "(samAccountName=" + EscapeFilterValue(account.Value) + "*" + ")" + ")";
             }
             else
             {
@@ -505,10 +505,10 @@ namespace App.Data
         {
 
             // Filled on first call and then reused for the process lifetime.
-            if (machineInfo.cqy == null)
+            if (machineInfo.Size == null)
             {
                 // サーバーの NetBios Machine名
-                machineInfo.cqy = Environment.MachineName;
+                machineInfo.Size = Environment.MachineName;
             }
 
             return machineInfo;
@@ -518,12 +518,12 @@ namespace App.Data
         public static DomainInfo GetDomainInfo()
         {
 
-            if (domainInfo.cuc == null)
+            if (domainInfo.Code == null)
             {
                 // 実行しているスレッドの場合
                 // %USERDOMAIN% 環境変数の値を返します。
                 // https://msdn.microsoft.com/ja-jp/library/d8ct8e97(v=vs.110).aspx
-                domainInfo.cuc = Environment.UserDomainName;
+                domainInfo.Code = Environment.UserDomainName;
             }
 
             return domainInfo;
@@ -533,9 +533,9 @@ namespace App.Data
         {
             // The first successful call queries RootDSE once. Later calls return the cached LDAP
             // path.
-            if (connectionInfo.cud == null)
+            if (connectionInfo.Tag == null)
             {
-                connectionInfo.cud = LdapPrefix + GetDefaultNamingContext();
+                connectionInfo.Tag = LdapPrefix + GetDefaultNamingContext();
             }
 
             return connectionInfo;
@@ -577,9 +577,9 @@ namespace App.Data
                     winNtRootCache = new System.Collections.Hashtable();
                 }
 
-                if (winNtRootCache.ContainsKey(computer.cng))
+                if (winNtRootCache.ContainsKey(computer.Key))
                 {
-                    rootPath = winNtRootCache[computer.cng].ToString();
+                    rootPath = winNtRootCache[computer.Key].ToString();
                     return rootPath;
                 }
 
@@ -587,11 +587,11 @@ namespace App.Data
 
                 // NetBIOS名からIpアドレス情報取得(System.Net.Dns)
                 IPAddress address = IPAddress.None;
-                IPHostEntry hostEntry = Dns.GetHostEntry(computer.cng);
+                IPHostEntry hostEntry = Dns.GetHostEntry(computer.Key);
 
                 if (0 == hostEntry.AddressList.Length)
                 {
-                    throw new Exception("GetWinNT_RootLOCAL; NetBios名からIPアドレス変換時に０個でした。; NetBios名=" + computer.cng);
+                    throw new Exception("GetWinNT_RootLOCAL; NetBios名からIPアドレス変換時に０個でした。; NetBios名=" + computer.Key);
                 }
 
                 // Only the first address returned by DNS is used.
@@ -620,7 +620,7 @@ namespace App.Data
                     throw new Exception("Static_WinNTRootLOCALを作成できませせんでした。");
                 }
 
-                winNtRootCache[computer.cng] = parentPath;
+                winNtRootCache[computer.Key] = parentPath;
                 rootPath = parentPath;
             }
             catch (Exception ex)
@@ -642,7 +642,7 @@ namespace App.Data
 
             try
             {
-                using (DirectoryEntry entry = new DirectoryEntry(context.cud, login.cun, password.cuo)) // we may need credentials
+                using (DirectoryEntry entry = new DirectoryEntry(context.Tag, login.Count, password.Index)) // we may need credentials
                 {
                     object nativeObject = entry.NativeObject;
                     connected = true;
@@ -658,42 +658,42 @@ namespace App.Data
         public static ObjectNameResult GetObjectName(DistinguishedNameSource source)
         {
             ObjectNameResult result;
-            result.cup = "";
+            result.Column = "";
 
             // Takes the value after the first "CN=" up to the next comma. The comma search starts
             // one character in, so the value is at least one character long. Without a CN= or a
             // later comma, the whole input is returned.
-            int start = source.cuq.IndexOf(CnPrefix);
+            int start = source.Row.IndexOf(CnPrefix);
             if (-1 == start)
             {
-                result.cup = source.cuq;
+                result.Column = source.Row;
             }
             else
             {
                 start = start + CnPrefix.Length;
 
-                int end = source.cuq.IndexOf(Separator, start + 1);
+                int end = source.Row.IndexOf(Separator, start + 1);
                 if (-1 == end)
                 {
-                    result.cup = source.cuq;
+                    result.Column = source.Row;
                 }
                 else
                 {
-                    result.cup = source.cuq.Substring(start, end - start);
+                    result.Column = source.Row.Substring(start, end - start);
                 }
             }
 
             // オブジェクトSidを指定"S-1-"
-            if (result.cup.StartsWith("S-1-"))
+            if (result.Column.StartsWith("S-1-"))
             {
                 // WindowsのWellKnownオブジェクト
-                object sidName = NtAccountResolver.cvx()[result.cup];
+                object sidName = NtAccountResolver.cvx()[result.Column];
                 if (sidName != null)
                 {
                     AccountQuery query;
-                    query.cur = sidName.ToString();
+                    query.Filter = sidName.ToString();
                     NtAccountResolver resolver = new NtAccountResolver(query);
-                    result.cup = resolver.cvh.cua;
+                    result.Column = resolver.cvh.Value;
                 }
             }
 

@@ -58,7 +58,7 @@ namespace App.Data
                 // まだトランザクションされていない場合
                 if ( session.Mode == TransactionMode.none )
                 {
-                    WriteLog( session, LogKind.Info48_DB_TransactionBegin, LogCategory.Info9_DBMACRO_BeginTran_Sub, LogDetail.none, mode.ToString(), null );
+                    WriteLog( session, LogKind.Info48_DB_TransactionBegin, LogCategory.Info9_DBMACRO_BeginTran_Sub, LogDetail.None, mode.ToString(), null );
 
                     session.Transaction = session.Connection.BeginTransaction( isolationLevel );
                     session.Mode = mode;
@@ -67,13 +67,13 @@ namespace App.Data
                 else
                 {
                     string tx = "Error; BeginTran_Sub; 既にトランザクションが開始されています; TransactionMode=" + mode.ToString();
-                    WriteLog( session, LogKind.Error40_DB_SQLFailure, LogCategory.Info9_DBMACRO_BeginTran_Sub, LogDetail.none, tx, null );
+                    WriteLog( session, LogKind.Error40_DB_SQLFailure, LogCategory.Info9_DBMACRO_BeginTran_Sub, LogDetail.None, tx, null );
                     throw new Exception( tx );
                 }
             }
             catch ( Exception exc )
             {
-                WriteLog( session, LogKind.Error40_DB_SQLFailure, LogCategory.Info9_DBMACRO_BeginTran_Sub, LogDetail.none, mode.ToString(), exc );
+                WriteLog( session, LogKind.Error40_DB_SQLFailure, LogCategory.Info9_DBMACRO_BeginTran_Sub, LogDetail.None, mode.ToString(), exc );
                 throw exc;
             }
         }
@@ -120,12 +120,12 @@ namespace App.Data
                 {
                     if ( end == TransactionEnd.Commit )
                     {
-                        WriteLog( session, LogKind.Info48_DB_TransactionBegin, LogCategory.Info10_DBMACRO_CommitRollBack_Sub, LogDetail.none, mode.ToString(), null );
+                        WriteLog( session, LogKind.Info48_DB_TransactionBegin, LogCategory.Info10_DBMACRO_CommitRollBack_Sub, LogDetail.None, mode.ToString(), null );
                         session.Transaction.Commit();
                     }
                     else
                     {
-                        WriteLog( session, LogKind.Info48_DB_TransactionBegin, LogCategory.Info11_DBMACRO_CommitRollBack_Sub, LogDetail.none, mode.ToString(), null );
+                        WriteLog( session, LogKind.Info48_DB_TransactionBegin, LogCategory.Info11_DBMACRO_CommitRollBack_Sub, LogDetail.None, mode.ToString(), null );
                         session.Transaction.Rollback();
                     }
                     session.Mode = TransactionMode.none;
@@ -139,12 +139,12 @@ namespace App.Data
                         if ( end == TransactionEnd.Commit)
                         {
                             tx = "Error; Commit_RollBack_Sub; Type=Commit; トランザクションが開始されていません。TransactionMode" + mode.ToString();
-                            WriteLog( session, LogKind.Error40_DB_SQLFailure, LogCategory.Info10_DBMACRO_CommitRollBack_Sub, LogDetail.none, tx, null );
+                            WriteLog( session, LogKind.Error40_DB_SQLFailure, LogCategory.Info10_DBMACRO_CommitRollBack_Sub, LogDetail.None, tx, null );
                         }
                         else
                         {
                             tx = "Error; Commit_RollBack_Sub; Type=RollBack;トランザクションが開始されていません。TransactionMode" + mode.ToString();
-                            WriteLog( session, LogKind.Error40_DB_SQLFailure, LogCategory.Info11_DBMACRO_CommitRollBack_Sub, LogDetail.none, tx, null );
+                            WriteLog( session, LogKind.Error40_DB_SQLFailure, LogCategory.Info11_DBMACRO_CommitRollBack_Sub, LogDetail.None, tx, null );
                         }
                         throw new Exception( tx );
                     }
@@ -155,11 +155,11 @@ namespace App.Data
             {
                 if ( end == TransactionEnd.Commit)
                 {
-                    WriteLog( session, LogKind.Error40_DB_SQLFailure, LogCategory.Info10_DBMACRO_CommitRollBack_Sub, LogDetail.none, mode.ToString(), exc );
+                    WriteLog( session, LogKind.Error40_DB_SQLFailure, LogCategory.Info10_DBMACRO_CommitRollBack_Sub, LogDetail.None, mode.ToString(), exc );
                 }
                 else
                 {
-                    WriteLog( session, LogKind.Error40_DB_SQLFailure, LogCategory.Info11_DBMACRO_CommitRollBack_Sub, LogDetail.none, mode.ToString(), exc );
+                    WriteLog( session, LogKind.Error40_DB_SQLFailure, LogCategory.Info11_DBMACRO_CommitRollBack_Sub, LogDetail.None, mode.ToString(), exc );
                 }
 
                 throw exc;
@@ -219,7 +219,7 @@ namespace App.Data
                 if ( session.TableName == "" )
                 {
                     tx = "Data TableNameに名前を指定してください";
-                    WriteLog( session, LogKind.Error40_DB_SQLFailure, LogCategory.Info4_DBMACRO_OffLine_Data, LogDetail.none, tx, null );
+                    WriteLog( session, LogKind.Error40_DB_SQLFailure, LogCategory.Info4_DBMACRO_OffLine_Data, LogDetail.None, tx, null );
                     throw new Exception( tx );
                 }
 
@@ -308,14 +308,14 @@ namespace App.Data
                 }
 
 
-                WriteLog( session, LogKind.Info44_DB_SQLSuccess, LogCategory.Info4_DBMACRO_OffLine_Data, LogDetail.none, DescribeSql( session ), null );
+                WriteLog( session, LogKind.Info44_DB_SQLSuccess, LogCategory.Info4_DBMACRO_OffLine_Data, LogDetail.None, DescribeSql( session ), null );
                 StepTransaction( session, TransactionStep.Close );
                 return dt;
             }
             catch ( Exception exc )
             {
                 StepTransaction( session, TransactionStep.Fail );
-                WriteLog( session, LogKind.Error40_DB_SQLFailure, LogCategory.Info4_DBMACRO_OffLine_Data, LogDetail.none, DescribeSql( session ), exc );
+                WriteLog( session, LogKind.Error40_DB_SQLFailure, LogCategory.Info4_DBMACRO_OffLine_Data, LogDetail.None, DescribeSql( session ), exc );
                 throw exc;
             }
         }
@@ -475,7 +475,7 @@ namespace App.Data
 
                 foreach ( DataRow dr in dt.Rows )
                 {
-                    WriteLog( session, LogKind.Info44_DB_SQLSuccess, LogCategory.Info12_DBMACRO_Commit_Data, LogDetail.none, "RowState=" + dr.RowState.ToString() + dr.ToString(), null );
+                    WriteLog( session, LogKind.Info44_DB_SQLSuccess, LogCategory.Info12_DBMACRO_Commit_Data, LogDetail.None, "RowState=" + dr.RowState.ToString() + dr.ToString(), null );
 
                     switch ( dr.RowState.ToString() )
                     {
@@ -556,14 +556,14 @@ namespace App.Data
                     }
                 }
 
-                WriteLog( session, LogKind.Info44_DB_SQLSuccess, LogCategory.Info12_DBMACRO_Commit_Data, LogDetail.none, DescribeSql( session ), null );
+                WriteLog( session, LogKind.Info44_DB_SQLSuccess, LogCategory.Info12_DBMACRO_Commit_Data, LogDetail.None, DescribeSql( session ), null );
                 StepTransaction( session, TransactionStep.Close );
 
             }
             catch ( Exception exc )
             {
                 StepTransaction( session, TransactionStep.Fail );
-                WriteLog( session, LogKind.Error40_DB_SQLFailure, LogCategory.Info12_DBMACRO_Commit_Data, LogDetail.none, DescribeSql( session ), exc );
+                WriteLog( session, LogKind.Error40_DB_SQLFailure, LogCategory.Info12_DBMACRO_Commit_Data, LogDetail.None, DescribeSql( session ), exc );
                 throw exc;
             }
             finally
@@ -669,14 +669,14 @@ namespace App.Data
                     returnValue = (int)prm.Value;
                 }
 
-                WriteLog( session, LogKind.Info44_DB_SQLSuccess, LogCategory.Info5_DBMACRO_Execute_Data, LogDetail.none, DescribeSql( session ), null );
+                WriteLog( session, LogKind.Info44_DB_SQLSuccess, LogCategory.Info5_DBMACRO_Execute_Data, LogDetail.None, DescribeSql( session ), null );
                 StepTransaction( session, TransactionStep.Close );
 
             }
             catch ( Exception exc )
             {
                 StepTransaction( session, TransactionStep.Fail );
-                WriteLog( session, LogKind.Error40_DB_SQLFailure, LogCategory.Info5_DBMACRO_Execute_Data, LogDetail.none, DescribeSql( session ), exc );
+                WriteLog( session, LogKind.Error40_DB_SQLFailure, LogCategory.Info5_DBMACRO_Execute_Data, LogDetail.None, DescribeSql( session ), exc );
                 throw exc;
             }
 
@@ -778,8 +778,8 @@ namespace App.Data
             {
                 // ログ記録に失敗したので、ローカルファイルに記録
                 // ※試験環境で強制的にログ失敗させて、情報セットが問題なのかも合わせて記録する
-                ErrorLogger.cuh( kind, category, detail, session.IpAddress, session.SessionId, session.UserId, session.BrowserId, session.FormCode, session.OrganizationSeqNo, session.UserSeqNo, session.SlotId, description, exception );
-                ErrorLogger.cuh( kind, category, detail, session.IpAddress, session.SessionId, session.UserId, session.BrowserId, session.FormCode, session.OrganizationSeqNo, session.UserSeqNo, session.SlotId, description, alogExc );
+                ErrorLogger.WriteLog( kind, category, detail, session.IpAddress, session.SessionId, session.UserId, session.BrowserId, session.FormCode, session.OrganizationSeqNo, session.UserSeqNo, session.SlotId, description, exception );
+                ErrorLogger.WriteLog( kind, category, detail, session.IpAddress, session.SessionId, session.UserId, session.BrowserId, session.FormCode, session.OrganizationSeqNo, session.UserSeqNo, session.SlotId, description, alogExc );
             }
         }
 

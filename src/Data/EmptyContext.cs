@@ -50,7 +50,16 @@ namespace App.Data
         Resuming,
         Stopping,
         Stopped,
-        Faulted
+        Faulted,
+        AppUserID,
+        AppUserName,
+        LocalUser,
+        LocalGroup,
+        Unknown,
+        Empty,
+        Invalid,
+        WellKnown,
+        BuiltIn
     } // End Enumeration
 
     public struct TokenHolder
@@ -154,6 +163,13 @@ namespace App.Data
     public struct DirectoryContext
     {
         public string Tag;
+
+
+    } // End Structure
+
+    public struct ResolvedName
+    {
+        public string Name;
 
 
     } // End Structure

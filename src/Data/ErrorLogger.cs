@@ -120,7 +120,7 @@ namespace App.Data
         {
             // The machine name goes into the IPAddress field and the current Windows user name
             // into the user field. Every call is logged as an Error of category Exception.
-            WriteLog(LogKind.Error, LogCategory.Exception, LogDetail.None, AdSearcher.GetMachineInfo().cqy, "", Environment.UserName, "", "", "", "", ConnectionSlot.None, message, exception);
+            WriteLog(LogKind.Error, LogCategory.Exception, LogDetail.None, AdSearcher.GetMachineInfo().Size, "", Environment.UserName, "", "", "", "", ConnectionSlot.None, message, exception);
         }
     }
 }

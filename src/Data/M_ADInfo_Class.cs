@@ -157,7 +157,7 @@ namespace App.Data {
                 AccountQuery identity;
                 // Assigning Value gives the local struct a defined value, so the default branch
                 // returns an empty identity.
-                identity.Value = "";
+                identity.Filter = "";
                 switch (source) {
                     case AccountSource.Unset:
                         identity = record.Identity;
@@ -166,7 +166,7 @@ namespace App.Data {
                         identity = record.Identity;
                     break;
                     case AccountSource.Entry:
-                        identity.Value = Domain.Text + "\\" + AccountName.Value;
+                        identity.Filter = Domain.Text + "\\" + AccountName.Value;
                     break;
                     case AccountSource.None:
                     throw new Exception("CaD_NTAccountProperty; データが設定されていないのに情報を取得しようとしました。");
@@ -625,7 +625,7 @@ namespace App.Data {
                 {
                     pathCache = new System.Collections.Hashtable();
                 }
-                String cacheKey = query.Value + options.Body;
+                String cacheKey = query.Filter + options.Body;
                 if (pathCache.ContainsKey(cacheKey))
                 {
                     account = (DirectoryAccount)pathCache[cacheKey];
@@ -1430,7 +1430,7 @@ namespace App.Data {
         public static void LoadXmlSettings(string filePath, System.Collections.Hashtable settings) {
             if (!System.IO.File.Exists(filePath)) {
                 String message = "XMLファイルが存在しません。; XMLFileFullPath=" + filePath;
-                ErrorLogger.Write(LogKind.Error, LogCategory.SettingsFileNotFound, LogDetail.None, null, null, null,
+                ErrorLogger.WriteLog(LogKind.Error, LogCategory.SettingsFileNotFound, LogDetail.None, null, null, null,
                     null, null, null, null, ConnectionSlot.None, message, null); //Loggingサービス開始される前に障害が発生するので、2重出力
                 throw new Exception(message);
             }

@@ -208,7 +208,7 @@ namespace App.Data
 
 
                 // The connection string is logged only in its password-masked form.
-                this.LogEvent( (ConnectionSlot) int_DB, LogKind._102_Information1, LogCategory._2002_StartProcess, ( LogDetail._000_Normal ),
+                this.LogEvent( (ConnectionSlot) int_DB, LogKind._102_Information1, LogCategory._2002_StartProcess, ( LogDetail.None ),
                               "DB=" + ((ConnectionSlot) int_DB) + ";ConnectionString=" + connectionInfos[ int_DB ].PasswordMask, null );
             }
         }
@@ -239,7 +239,7 @@ namespace App.Data
                         foreach ( DataRow dataRow in macroTable.Select( "IsCache='True'" ) )
                         {
                             int cacheSeqNo = Convert.ToInt32( dataRow[ "SEQNo" ] );
-                            this.LogEvent( ConnectionSlot._002_EAPDB_System, LogKind._102_Information1, LogCategory._2112_GetCacheSQL1, (LogDetail._000_Normal), cacheSeqNo.ToString(), null );
+                            this.LogEvent( ConnectionSlot._002_EAPDB_System, LogKind._102_Information1, LogCategory._2112_GetCacheSQL1, (LogDetail.None), cacheSeqNo.ToString(), null );
                             // Hashtable.Add throws on a duplicate key, so two cached rows with the
                             // same SEQNo would fail the whole load.
                             cachedTables.Add( cacheSeqNo, this.FetchTable( cacheSeqNo ) );
@@ -460,8 +460,8 @@ namespace App.Data
             {
                 try
                 {
-                    ErrorLogger.Write( logKind, logCategory, logDetail, this.ipAddress, this.sessionId, this.userId, this.browserId, this.formCode, this.settingValueOne, this.settingValueTwo, connectionSlot, string_Information, Exception );
-                    ErrorLogger.Write( logKind, logCategory, logDetail, this.ipAddress, this.sessionId, this.userId, this.browserId, this.formCode, this.settingValueOne, this.settingValueTwo, connectionSlot, string_Information, saveException );
+                    ErrorLogger.WriteLog( logKind, logCategory, logDetail, this.ipAddress, this.sessionId, this.userId, this.browserId, this.formCode, this.settingValueOne, this.settingValueTwo, connectionSlot, string_Information, Exception );
+                    ErrorLogger.WriteLog( logKind, logCategory, logDetail, this.ipAddress, this.sessionId, this.userId, this.browserId, this.formCode, this.settingValueOne, this.settingValueTwo, connectionSlot, string_Information, saveException );
                 }
                 catch ( Exception )
                 {
@@ -479,11 +479,11 @@ namespace App.Data
             // Expects at least three connection infos; indexes 0 to 2 are read without a length
             // check.
             this.LogEvent( connectionSlot, LogKind._102_Information1, LogCategory._2001_ConnectionString
-                , LogDetail._000_Normal, "Connection String; EAPDB_System; " + connectionInfos[ 0 ].PasswordMask, null );
+                , LogDetail.None, "Connection String; EAPDB_System; " + connectionInfos[ 0 ].PasswordMask, null );
             this.LogEvent( connectionSlot, LogKind._102_Information1, LogCategory._2001_ConnectionString
-                , LogDetail._000_Normal, "Connection String; EAPDB_User;   " + connectionInfos[ 1 ].PasswordMask, null );
+                , LogDetail.None, "Connection String; EAPDB_User;   " + connectionInfos[ 1 ].PasswordMask, null );
             this.LogEvent( connectionSlot, LogKind._102_Information1, LogCategory._2001_ConnectionString
-                , LogDetail._000_Normal, "Connection String; EAPDB_Cadree; " + connectionInfos[ 2 ].PasswordMask, null );
+                , LogDetail.None, "Connection String; EAPDB_Cadree; " + connectionInfos[ 2 ].PasswordMask, null );
         }
         
 

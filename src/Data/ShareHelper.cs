@@ -135,7 +135,7 @@ namespace App.Data
 			// Defaults to an empty host for any path that does not start with \\, for example a
 			// relative path.
 			ComputerInfo result;
-			result.cng = "";
+			result.Key = "";
 			// Substring(0,2) throws when path is a single character.
 			if(path!="" && path.Substring(0,@"\\".Length)==@"\\")
 			{
@@ -145,12 +145,12 @@ namespace App.Data
 				if(index==-1)
 				{
 					//先頭の\\をけずる
-					result.cng=path.Substring(@"\\".Length);
+					result.Key=path.Substring(@"\\".Length);
 				}
 				else
 				{
 					//先頭の\\から\までをけずる
-					result.cng=path.Substring(@"\\".Length,index-@"\\".Length);
+					result.Key=path.Substring(@"\\".Length,index-@"\\".Length);
 				}
 			}
 			return result;
@@ -163,7 +163,7 @@ namespace App.Data
 		/// <returns></returns>
 		public static bool IsLocalMachine(string path)
 		{
-			if(string.Compare(ShareHelper.GetHostFromPath(path).cng,AdSearcher.GetMachineInfo().cqy, true)==0)
+			if(string.Compare(ShareHelper.GetHostFromPath(path).Key,AdSearcher.GetMachineInfo().Size, true)==0)
 			{
 				return true;
 			}
@@ -248,7 +248,7 @@ namespace App.Data
 			// ShareName becomes the whole root, "X:".
 			rootIndex=result.RootPath.IndexOf(@"\",@"\\".Length);
 			result.ShareName=result.RootPath.Substring(rootIndex+@"\".Length);
-			result.Host.cng = ShareHelper.GetHostFromPath(path).cng;
+			result.Host.Key = ShareHelper.GetHostFromPath(path).Key;
 
 			return result;
 		}
@@ -288,7 +288,7 @@ namespace App.Data
 		public static ComputerInfo GetHostFromPath(string path)
 		{
 			ComputerInfo result;
-			result.cng = "";
+			result.Key = "";
 			int index;
 			index = path.IndexOf(":");
 			if(index==-1)
@@ -304,7 +304,7 @@ namespace App.Data
 				if(ss=="")
 				{
 					// Unmapped drive letters are taken to be on the local machine.
-					result.cng=AdSearcher.GetMachineInfo().cqy;//like X:
+					result.Key=AdSearcher.GetMachineInfo().Size;//like X:
 				}
 				else
 				{
@@ -343,15 +343,15 @@ namespace App.Data
 				ShareHelper.domainNameCache=new System.Collections.Hashtable();
 			}
 
-			if(ShareHelper.domainNameCache.ContainsKey(computer.cng))
+			if(ShareHelper.domainNameCache.ContainsKey(computer.Key))
 			{
-				return (ResolvedName)ShareHelper.domainNameCache[computer.cng];
+				return (ResolvedName)ShareHelper.domainNameCache[computer.Key];
 			}
 			else
 			{
 				//default
 				ResolvedName resolved;
-				resolved.ctz=computer.cng;
+				resolved.Name=computer.Key;
 
 				// Only domain controllers are mapped to their domain name; any other machine
 				// resolves to its own host name.
@@ -361,14 +361,14 @@ namespace App.Data
 					// domain?
 					ShareHelper.JoinInformation joinInfo;
 					joinInfo = ShareHelper.GetJoinInformation(
-						computer.cng);
+						computer.Key);
 					switch(joinInfo.JoinStatus)
 					{
 						default:	// 不明
 							break;
 						case	ShareHelper.JoinStatus.Domain:			// ﾄﾞﾒｲﾝ
 						{
-							resolved.ctz = joinInfo.DomainName;
+							resolved.Name = joinInfo.DomainName;
 						}
 							break;
 						case	ShareHelper.JoinStatus.Unknown:			// 不明
@@ -380,7 +380,7 @@ namespace App.Data
 
 				// The cache key is the host name as given, and Hashtable keys are case-sensitive,
 				// so "SRV" and "srv" are looked up and cached separately.
-				ShareHelper.domainNameCache[computer.cng]=resolved;
+				ShareHelper.domainNameCache[computer.Key]=resolved;
 				return resolved;
 			}
 		}
@@ -431,9 +431,9 @@ namespace App.Data
 					ShareHelper.serverInfoCache=new System.Collections.Hashtable();
 				}
 
-				if(ShareHelper.serverInfoCache.ContainsKey(computer.cng))
+				if(ShareHelper.serverInfoCache.ContainsKey(computer.Key))
 				{
-					info=(ShareHelper.ServerInfo101)ShareHelper.serverInfoCache[computer.cng];
+					info=(ShareHelper.ServerInfo101)ShareHelper.serverInfoCache[computer.Key];
 				}
 				else
 				{
@@ -442,7 +442,7 @@ namespace App.Data
 					// Level 101 matches the SERVER_INFO_101 layout of ServerInfo101. Any failure
 					// caches emptyServerInfo, whose ServerType is 0, so an unreachable host is
 					// reported as not a server until the process restarts.
-					if(ShareHelper.NetServerGetInfo(computer.cng, 101, out ptiBuffer)==(int)NetErrorCode.NoError)
+					if(ShareHelper.NetServerGetInfo(computer.Key, 101, out ptiBuffer)==(int)NetErrorCode.NoError)
 					{
 						// PtrToStructure copies the strings into managed memory, so the cached
 						// value stays usable after the buffer is freed in finally.
@@ -454,7 +454,7 @@ namespace App.Data
 					}
 					// Both success and failure are cached per host name, so a transient network
 					// failure is remembered for the life of the process.
-					ShareHelper.serverInfoCache[computer.cng]=servInf;//値なし
+					ShareHelper.serverInfoCache[computer.Key]=servInf;//値なし
 					info=servInf;
 				}
 			}
@@ -522,7 +522,7 @@ namespace App.Data
 					// Computed once on first access and boxed in an object so that null can mean
 					// "not yet checked".
 					ShareHelper.domainJoinedCache= ShareHelper.GetJoinInformation(
-						AdSearcher.GetMachineInfo().cqy).JoinStatus == ShareHelper.JoinStatus.Domain;
+						AdSearcher.GetMachineInfo().Size).JoinStatus == ShareHelper.JoinStatus.Domain;
 				}
 				return (bool)(ShareHelper.domainJoinedCache);
 			}
@@ -548,8 +548,8 @@ namespace App.Data
 				// domain-qualified name layout of GroupMemberInfo; -1 is MAX_PREFERRED_LENGTH, so
 				// all members come back in one call.
 				if (ShareHelper.NetLocalGroupGetMembers(
-					computer.cng, 
-					account.cua, 
+					computer.Key, 
+					account.Value, 
 					(int)ShareHelper.NetSetupFlags.Mode2,									// ﾚﾍﾞﾙ：ｾﾝﾁﾈﾙ識別子の指定(S-1-5-21-....)
 					out ptiBuffer,									// ﾊﾟｹｯﾄ：受信ﾊﾞｯﾌｧｱﾄﾞﾚｽ
 					-1,											// ﾊﾟｹｯﾄ：受信最大長
@@ -615,8 +615,8 @@ namespace App.Data
 				// matching LocalGroupUserInfo. With a 1024-byte preferred length, a user with many
 				// groups can get only part of the list, since pti may be less than ptiStat.
 				if(ShareHelper.NetUserGetLocalGroups(
-					computer.cng,
-					account.cua, 
+					computer.Key,
+					account.Value, 
 					0,
 					ptiFlg,
 					out ptiBuffer,
@@ -644,7 +644,7 @@ namespace App.Data
 							// Each group is prefixed with the queried computer name, for example
 							// "SRV01\Administrators", so entries can be told apart from domain
 							// groups.
-							a1.Add(computer.cng + @"\" + gui[i].GroupName);
+							a1.Add(computer.Key + @"\" + gui[i].GroupName);
 						}
 					}
 				}
@@ -703,7 +703,7 @@ namespace App.Data
 
 				// Invoke the NetShareEnum function.
 
-				System.Text.StringBuilder b = new System.Text.StringBuilder(computer.cng);
+				System.Text.StringBuilder b = new System.Text.StringBuilder(computer.Key);
 
 				// With 0xffffffff as the preferred length, the function allocates one buffer for
 				// all entries, so resumeHandle is passed once and never looped on.
@@ -807,7 +807,7 @@ namespace App.Data
 
 				string rt = null;
 				int status = ShareHelper.NetShareGetInfo(
-					computer.cng,
+					computer.Key,
 					shareName, 
 					ShareHelper.ShareInfoLevel.Level2,
 					out ptiInfo);
@@ -846,7 +846,7 @@ namespace App.Data
 			try
 			{
 				int status = ShareHelper.NetShareGetInfo(
-					computer.cng,
+					computer.Key,
 					shareName,
 					ShareInfoLevel.Level502,
 					out ptiInfo);

@@ -1,0 +1,1 @@
+namespace App.Data { public class AdapterCache {} }

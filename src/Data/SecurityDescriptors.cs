@@ -1,0 +1,1 @@
+namespace App.Data { public class SecurityDescriptors { public class AccessEntry {} } public class NameResolver {} }

@@ -1,0 +1,1 @@
+namespace SecureArchiver { public class ArchiveManager {} }
