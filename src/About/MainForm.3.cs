@@ -127,6 +127,17 @@ namespace App.About
         }
 
         /// <summary>
+        /// 書庫処理からの通知(ワーカースレッドから呼ばれる)
+        /// </summary>
+        /// <param name="Type">動作内容</param>
+        /// <param name="args">パラメータ</param>
+        private void ESAFormSub(MessageKind Type, object args)
+        {
+            // 表示更新はフォームのスレッドで行う
+            Invoke(new ProgressCallback(UpdateView), new object[] { Type, args });
+        }
+
+        /// <summary>
         /// 表示更新処理
         /// </summary>
         /// <param name="Type">動作内容</param>

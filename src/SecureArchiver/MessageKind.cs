@@ -15,6 +15,34 @@ namespace SecureArchiver
         Renamed = 4,
         Opened = 5,
         Closed = 6,
+        /// <summary>
+        /// エラーメッセージ表示(引数:Exception)
+        /// </summary>
+        ShowErrorMessageBox = 7,
+        /// <summary>
+        /// メッセージ表示(引数:string)
+        /// </summary>
+        ShowMessageBox = 8,
+        /// <summary>
+        /// 情報メッセージ表示(引数:string)
+        /// </summary>
+        ShowMessageToInfoBox = 9,
+        /// <summary>
+        /// ファイル単位の進捗(引数:int 0～100)
+        /// </summary>
+        ShowArBar = 10,
+        /// <summary>
+        /// 合計の進捗(引数:int 0～100)
+        /// </summary>
+        ShowExBar = 11,
+        /// <summary>
+        /// 情報ボックスへの表示(引数:string)
+        /// </summary>
+        ShowMessageInfo = 12,
+        /// <summary>
+        /// 画面状態の切替
+        /// </summary>
+        ShowActionView = 13,
     } // End Enumeration
 
     /// <summary>
