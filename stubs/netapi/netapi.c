@@ -170,47 +170,44 @@ static int same_key(const char *a, const char *b)
 }
 
 /* Walks the file: visit(section, NULL, NULL) at each [section], visit(section, key, value) per
- * parameter; a nonzero return stops the walk. Returns 0 when the file cannot be read. */
-static int conf_walk(int (*visit)(const char *, const char *, const char *, void *), void *ctx)
+ * parameter. A file that cannot be read has no sections. */
+static void conf_walk(void (*visit)(const char *, const char *, const char *, void *), void *ctx)
 {
 	char path[1024], line[2048], section[256] = "global";
 	FILE *f;
 	conf_path(path, sizeof path);
-	if (!(f = fopen(path, "r"))) return 0;
+	if (!(f = fopen(path, "r"))) return;
 	while (fgets(line, sizeof line, f)) {
 		char *s = trim(line), *eq;
 		if (*s == '#' || *s == ';' || !*s) continue;
 		if (*s == '[' && strchr(s, ']')) {
 			*strchr(s, ']') = 0;
 			snprintf(section, sizeof section, "%s", trim(s + 1));
-			if (visit(section, NULL, NULL, ctx)) break;
+			visit(section, NULL, NULL, ctx);
 		} else if ((eq = strchr(s, '='))) {
 			*eq = 0;
-			if (visit(section, trim(s), trim(eq + 1), ctx)) break;
+			visit(section, trim(s), trim(eq + 1), ctx);
 		}
 	}
 	fclose(f);
-	return 1;
 }
 
 struct lookup { const char *section, *key; char *out; size_t size; int found; };
 
-static int lookup_visit(const char *section, const char *key, const char *value, void *ctx)
+static void lookup_visit(const char *section, const char *key, const char *value, void *ctx)
 {
 	struct lookup *l = ctx;
 	if (!strcasecmp(section, l->section) && !key) l->found = 1;	/* the section exists */
 	if (!key && !strcasecmp(section, l->section) && !l->key) snprintf(l->out, l->size, "%s", section);
 	if (key && l->key && !strcasecmp(section, l->section) && same_key(key, l->key)) snprintf(l->out, l->size, "%s", value);
-	return 0;
 }
 
-/* The value of key in section (the last one given), or def. Returns 1 when the section exists. */
-static int conf_get(const char *section, const char *key, const char *def, char *out, size_t size)
+/* The value of key in section (the last one given), or def */
+static void conf_get(const char *section, const char *key, const char *def, char *out, size_t size)
 {
 	struct lookup l = { section, key, out, size, 0 };
 	snprintf(out, size, "%s", def);
 	conf_walk(lookup_visit, &l);
-	return l.found || !strcasecmp(section, "global");
 }
 
 static int conf_bool(const char *section, const char *key, int def)
@@ -425,11 +422,10 @@ static uint32_t share_type(const char *share)
 
 struct share_list { char names[256][128]; int count; };
 
-static int list_visit(const char *section, const char *key, const char *value, void *ctx)
+static void list_visit(const char *section, const char *key, const char *value, void *ctx)
 {
 	struct share_list *l = ctx;
 	if (!key && l->count < 256) snprintf(l->names[l->count++], sizeof l->names[0], "%s", section);
-	return 0;
 }
 
 static void fill_share_list(block *b, struct share_list *l, int count)
