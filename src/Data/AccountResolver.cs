@@ -40,6 +40,22 @@ namespace App.Data
             Full = 2
         }
 
+        // 書式から検索するプロパティ属性を選ぶ
+        private static string[] GetRequestProperties( NameFormat format )
+        {
+            switch ( format )
+            {
+                case NameFormat.Short:
+                    return BasicProperties;
+
+                case NameFormat.Full:
+                    return MemberProperties;
+
+                default:
+                    return DescriptionProperties;
+            }
+        }
+
         // CNのみの情報を取得する
         public static DirectoryAccount GetNTAccountPropertyByCN( NameFormat format, DistinguishedNameSource source )
         {
@@ -50,7 +66,7 @@ namespace App.Data
                 pr = new DirectoryAccount();
 
                 //検索するプロパティ属性を指定
-                string[] reqProperties = dfd( format );
+                string[] reqProperties = GetRequestProperties( format );
 
                 //検索実行
                 SearchResult sr = FindOneAtLdapRoot( PropertiesToLoad.UserDefined, source, reqProperties );
@@ -82,15 +98,15 @@ namespace App.Data
             {
                 NtAccountResolver resolver = new NtAccountResolver( query, options );
 
-                switch ( resolver.cvj )
+                switch ( resolver.Status )
                 {
                     case LookupStatus.AppUserID:
                     case LookupStatus.AppUserName:
                         {
                             SearchResult sr = null;
 
-                            string[] reqProperties = dfd( format );
-                            sr = FindOne( AdSearcher.GetConnectionInfo(), PropertiesToLoad.UserDefined, resolver.cvh, reqProperties );
+                            string[] reqProperties = GetRequestProperties( format );
+                            sr = FindOne( AdSearcher.GetConnectionInfo(), PropertiesToLoad.UserDefined, resolver.AccountName, reqProperties );
 
                             if ( sr != null )
                             {
@@ -106,14 +122,14 @@ namespace App.Data
                     case LookupStatus.LocalGroup:
                         {
                             ComputerInfo computer = new ComputerInfo();
-                            computer.Key = resolver.cvg.Text;
+                            computer.Key = resolver.Domain.Text;
 
-                            DirectoryEntry de = GetDirectoryEntry( LookupKind.Direct, computer, resolver.cvh );
+                            DirectoryEntry de = GetDirectoryEntry( LookupKind.Direct, computer, resolver.AccountName );
 
                             if ( de != null )
                             {
                                 np = new DirectoryAccount();
-                                np.SetFromEntry( de, resolver.cvg );
+                                np.SetFromEntry( de, resolver.Domain );
                             }
                             break;
                         }

@@ -61,7 +61,7 @@ namespace App.Data
                         byte[] sid = (byte[])childDE.Properties["objectSid"][0];
 
                         // byte[]をSecurity.Principal.IdentityReferenceにセット
-                        IdentityReference iref = NtAccountResolver.cwa( sid );
+                        IdentityReference iref = NtAccountResolver.ToIdentityReference( sid );
                         if ( string.Compare( iref.ToString(), account.Value, true ) != 0 )
                         {
                             continue;

@@ -687,13 +687,13 @@ namespace App.Data
             if (result.Column.StartsWith("S-1-"))
             {
                 // WindowsのWellKnownオブジェクト
-                object sidName = NtAccountResolver.cvx()[result.Column];
+                object sidName = NtAccountResolver.GetWellKnownSids()[result.Column];
                 if (sidName != null)
                 {
                     AccountQuery query;
                     query.Filter = sidName.ToString();
                     NtAccountResolver resolver = new NtAccountResolver(query);
-                    result.Column = resolver.cvh.Value;
+                    result.Column = resolver.AccountName.Value;
                 }
             }
 

@@ -505,6 +505,16 @@ namespace App.Data {
 
         }
         /// <summary>
+        /// memberof と同じ形の Everyone (S-1-1-0) のエントリを取得する。
+        /// AdSearcher.GetObjectName が CN の SID から名前を引く。
+        /// </summary>
+        private static string GetEveryoneEntry() {
+            if (cachedEveryone == null) {
+                cachedEveryone = "CN=S-1-1-0,CN=ForeignSecurityPrincipals," + AdSearcher.GetConnectionInfo().Tag.Substring(AdSearcher.LdapPrefix.Length);
+            }
+            return cachedEveryone;
+        }
+        /// <summary>
         /// ユーザー一覧のパスを取得する。
         /// </summary>
         private ArrayList LoadGroupPaths() {

@@ -211,9 +211,9 @@ namespace App.Data
 				//ﾄﾞﾗｲﾌﾞ文字ｺﾛﾝと見なして':'で区切る
 				string s=path.Substring(0,index+1);
 				
-				// If clq returns "", the drive is treated as local and the drive letter, such as
+				// If GetUncPath returns "", the drive is treated as local and the drive letter, such as
 				// "X:", becomes the root.
-				string ss=NameResolver.clq(s);
+				string ss=NameResolver.GetUncPath(s);
 
 				if(ss=="")
 				{
@@ -299,7 +299,7 @@ namespace App.Data
 			{
 				string s=path.Substring(0,index+1);
 
-				string ss=NameResolver.clq(s);
+				string ss=NameResolver.GetUncPath(s);
 
 				if(ss=="")
 				{
@@ -563,11 +563,10 @@ namespace App.Data
 						IntPtr RPTR = ptiBuffer;
 						for (int i = 0; i < pti; ++i) {
 							members[i] = (ShareHelper.GroupMemberInfo)Marshal.PtrToStructure(RPTR, typeof(ShareHelper.GroupMemberInfo));
-							// The pointer is cast to int before the stride is added, so this walk
-							// assumes a 32-bit process; each entry is
-							// Marshal.SizeOf(GroupMemberInfo) bytes, the size of one
-							// LOCALGROUP_MEMBERS_INFO_2 record.
-							RPTR = (IntPtr)((int)RPTR + Marshal.SizeOf(typeof(ShareHelper.GroupMemberInfo)));	// 受信配列位置更新
+							// The pointer advances as a 64-bit value, so the walk holds in a 32- or
+							// 64-bit process; each entry is Marshal.SizeOf(GroupMemberInfo) bytes,
+							// the size of one LOCALGROUP_MEMBERS_INFO_2 record.
+							RPTR = new IntPtr(RPTR.ToInt64() + Marshal.SizeOf(typeof(ShareHelper.GroupMemberInfo)));	// 受信配列位置更新
 							// Only the name is kept; the SID pointer lives in ptiBuffer and is
 							// invalid once the buffer is freed below.
 							a1.Add(members[i].MemberName);
@@ -639,7 +638,7 @@ namespace App.Data
 						{
 							gui[i] = (ShareHelper.LocalGroupUserInfo)Marshal.PtrToStructure(RPTR, typeof(ShareHelper.LocalGroupUserInfo));
 							// 受信配列位置更新
-							RPTR = (System.IntPtr)((int)RPTR + Marshal.SizeOf(typeof(ShareHelper.LocalGroupUserInfo)));
+							RPTR = new IntPtr(RPTR.ToInt64() + Marshal.SizeOf(typeof(ShareHelper.LocalGroupUserInfo)));
 
 							// Each group is prefixed with the queried computer name, for example
 							// "SRV01\Administrators", so entries can be told apart from domain
@@ -724,9 +723,9 @@ namespace App.Data
 						}
 						sis.Add(wms);
 						// The pointer advances by the marshalled size of ShareInfo1, which is two
-						// string pointers and a uint; in a 32-bit process that is 12 bytes per
-						// entry.
-						p = (System.IntPtr)((int)p + share_info_size); // Move the pointer
+						// string pointers and a uint: 12 bytes per entry in a 32-bit process, 24
+						// in a 64-bit one.
+						p = new IntPtr(p.ToInt64() + share_info_size); // Move the pointer
 
 					}
 				}
@@ -859,7 +858,7 @@ namespace App.Data
 					{
 						// Any failure while reading the descriptor is swallowed and ends as a null
 						// result, the same as a failed NetShareGetInfo call.
-						return SecurityDescriptors.ckl(lstSharInf2.SecurityDescriptor);
+						return SecurityDescriptors.GetAccessEntries(lstSharInf2.SecurityDescriptor);
 					}
 					catch
 					{
