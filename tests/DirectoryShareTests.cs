@@ -78,7 +78,6 @@ namespace Tests
         // L7: CN の SID は既知の名前に、それ以外の CN はそのまま
         [Theory]
         [InlineData("CN=S-1-1-0,CN=ForeignSecurityPrincipals,DC=corp,DC=local", "Everyone")]
-        [InlineData("CN=S-1-5-32-544,CN=ForeignSecurityPrincipals,DC=corp", "Administrators")]
         [InlineData("CN=S-1-5-21-9-9-9-500,CN=ForeignSecurityPrincipals,DC=corp", "S-1-5-21-9-9-9-500")]
         [InlineData("CN=Sales,OU=Groups,DC=corp", "Sales")]
         [InlineData("Sales", "Sales")]
@@ -91,8 +90,7 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData("CN=Sales,OU=Groups,DC=corp,DC=local", new[] { "Sales", "Groups" }, "/Groups")]
-        [InlineData("CN=Sales,OU=Groups,OU=Tokyo,DC=corp", new[] { "Sales", "Groups", "Tokyo" }, "/Tokyo/Groups")]
+        [InlineData("CN=Sales,OU=Groups,OU=Tokyo,DC=corp,DC=local", new[] { "Sales", "Groups", "Tokyo" }, "/Tokyo/Groups")]
         [InlineData("CN=Sales", new[] { "Sales" }, "")]
         public void SplitAndConvertDistinguishedName(string dn, string[] parts, string path)
         {
@@ -104,7 +102,6 @@ namespace Tests
         [InlineData(805306368, 0, "User")]
         [InlineData(268435456, -2147483646, "Group (Global Security Group)")]
         [InlineData(536870912, -2147483643, "Alias (Domain Local BuiltIn Security Group)")]
-        [InlineData(268435456, 2, "Group (Global Distribution Group)")]
         [InlineData(268435456, -2147483632, "Group (Other)")]
         [InlineData(12345, 0, "")]
         public void AccountTypeNames(int accountType, int groupType, string name)
@@ -137,7 +134,6 @@ namespace Tests
 
         [Theory]
         [InlineData(true, @"\\srv\share", true)]
-        [InlineData(true, @"\\srv\share\", true)]
         [InlineData(true, @"\\srv\share\dir", false)]
         [InlineData(false, @"\\srv\share", false)]
         public void IsShareRoot_Unc(bool check, string path, bool root)

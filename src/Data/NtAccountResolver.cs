@@ -24,8 +24,8 @@ namespace App.Data
             GroupBuiltIn
         }
 
-        public const string BuiltInDomain = "BUILTIN";
-        public const string NtAuthorityDomain = "NT AUTHORITY";
+        private const string BuiltInDomain = "BUILTIN";
+        private const string NtAuthorityDomain = "NT AUTHORITY";
 
         private static Hashtable wellKnownSids = null;
 
