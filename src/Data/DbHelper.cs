@@ -230,10 +230,10 @@ namespace App.Data
                 StepTransaction( session, TransactionStep.Open );
 
                 // テーブル名によるインデックスを取得。
-                ac = session.Adapters.cwf( session.TableName );
+                ac = session.Adapters.GetIndex( session.TableName );
 
                 // 既に取得済みであれば、保持しているテーブルを返す
-                if ( kind == QueryKind.Sql && session.Adapters.cwg( ac ) == true )
+                if ( kind == QueryKind.Sql && session.Adapters.IsFilled( ac ) == true )
                 {
                     StepTransaction( session, TransactionStep.Close );
                     dt = session.CachedData.Tables[session.TableName];
@@ -303,7 +303,7 @@ namespace App.Data
                 dt = null;
                 if ( kind != QueryKind.StoredProcedure )
                 {
-                    session.Adapters.cwh( ac );
+                    session.Adapters.MarkFilled( ac );
                     dt = session.CachedData.Tables[session.TableName];
                 }
 
@@ -354,7 +354,7 @@ namespace App.Data
                     // 設定読み込み
                     sessions[idx].CommandTimeout = infos[idx].MaxPoolSize;
 
-                    sessions[idx].MinLogLevel = sessions[idx].MinLogLevel;
+                    sessions[idx].MinLogLevel = infos[idx].TimeoutSeconds;
 
                     // ログDB接続
                     sessions[idx].LogConnection = new SqlConnection();

@@ -196,6 +196,12 @@ namespace App.Data
         SwitchingProtocols = 102,
         Created = 201,
         Redirect = 301,
+        // DbHelper.WriteLog は (int)kind >= MinLogLevel の種別を記録するので、重い種別ほど大きい値にする
+        Info48_DB_TransactionBegin = 10,
+        Info44_DB_SQLSuccess = 20,
+        _102_Information1 = 30,
+        Error40_DB_SQLFailure = 40,
+        Error = 50,
     } // End Enumeration
 
     public enum ConnectionSlot
@@ -210,6 +216,18 @@ namespace App.Data
         Elevated = 1,
         High = 2,
         Critical = 3,
+        // ConnectionInfo[] (長さ ConnectionSlots.ConnectionSlotCount) の添字
+        SystemDb = 0,
+        UserDb = 1,
+        ApplicationDb = 2,
+        UserKeyDb = 3,
+        // システムDBの接続しか無いうちに使うので、システムDBを指す
+        LogServer = SystemDb,
+        _001_System = SystemDb,
+        _002_EAPDB_System = SystemDb,
+        // 添字ではない
+        None = -3,
+        BySeqNo = -4,
     } // End Enumeration
 
     public enum LogCategory
@@ -262,6 +280,19 @@ namespace App.Data
         RetryLater = 9501,
         RetryNow = 9502,
         RetryNever = 9503,
+        Exception,
+        DataNotFound,
+        DirectoryNotFound,
+        SettingsFileNotFound,
+        Info4_DBMACRO_OffLine_Data,
+        Info5_DBMACRO_Execute_Data,
+        Info9_DBMACRO_BeginTran_Sub,
+        Info10_DBMACRO_CommitRollBack_Sub,
+        Info11_DBMACRO_CommitRollBack_Sub,
+        Info12_DBMACRO_Commit_Data,
+        _2001_ConnectionString,
+        _2002_StartProcess,
+        _2112_GetCacheSQL1,
     } // End Enumeration
 
     public enum LogDetail
@@ -282,20 +313,33 @@ namespace App.Data
         /// </summary>
         Debug = 0,
         Info,
-        Warning
+        Warning,
+        Fill,
+        NonQuery,
+        Sql,
+        StoredProcedure,
+        // 出力(戻り値)付きはストアドプロシージャとして実行する
+        WithOutput = StoredProcedure
     } // End Enumeration
 
     public enum ExecKind
     {
         Off = 0,
-        On
+        On,
+        Scalar,
+        StoredProcedure,
+        // 出力(戻り値)付きはストアドプロシージャとして実行する
+        ScalarWithOutput = StoredProcedure
     } // End Enumeration
 
     public enum TransactionMode
     {
         Start = 0,
         Middle,
-        End
+        End,
+        none,
+        Sql,
+        StoredProcedure
     } // End Enumeration
 
 } // End Namespace

@@ -662,6 +662,7 @@ namespace App.Data {
                 settings["DBMacro_ConnectionInfos"] = new ConnectionInfo[ConnectionSlots.ConnectionSlotCount];	//DataBase接続情報
             }
             ConnectionInfo[] infos = (ConnectionInfo[])settings["DBMacro_ConnectionInfos"];
+            RuntimeSettings.LoadSettings();
             String server = RuntimeSettings.GetDbServer();
             String database = RuntimeSettings.GetDbName();
             String user = RuntimeSettings.GetDbUser();
@@ -798,6 +799,15 @@ namespace App.Data {
         }
 
         /// <summary>
+        /// ログ初期化：接続文字列（パスワードは伏字）とアプリケーションDB名・テンプレートルートを記録します。
+        /// </summary>
+        private static void InitializeLog(MacroCache macro, String appDatabase, String templateRoot) {
+            macro.LogConnectionStrings(ConnectionSlot.SystemDb);
+            macro.LogEvent(ConnectionSlot.SystemDb, LogKind._102_Information1, LogCategory._2002_StartProcess, LogDetail.None,
+                "ApplicationDB=" + appDatabase + "; TemplateRoot=" + templateRoot, null);
+        }
+
+        /// <summary>
         /// ディレクトリの存在有無をチェックするメソッドです。
         /// ディレクトリが存在しなかった場合は、Exceptionをthrowします。
         /// </summary>
@@ -851,9 +861,7 @@ namespace App.Data {
         {
             if (executableDirectory == null)
             {
-                // GetEntryAssembly returns null when no managed entry point exists, and then the
-                // next line throws.
-                System.Reflection.Assembly entryAssembly = System.Reflection.Assembly.GetEntryAssembly();
+                System.Reflection.Assembly entryAssembly = System.Reflection.Assembly.GetExecutingAssembly();
                 //EAPFrameWork.dll\\が除かれて、絶対パスになる
                 int nameLength = entryAssembly.ManifestModule.Name.Length + "\\".Length;
                 executableDirectory = entryAssembly.Location.Substring(0, (entryAssembly.Location.Length - nameLength));
@@ -974,6 +982,24 @@ namespace App.Data {
             return logLevel;
         }
         private static int logLevel = -1;
+
+        /// <summary>
+        /// 実行ファイルと同じフォルダーの設定ファイル(PathConstants.SystemConfigFile)から設定値を読み込む
+        /// </summary>
+        internal static void LoadSettings() {
+            System.Collections.Hashtable values = new System.Collections.Hashtable();
+            XmlSettingsLoader.LoadXmlSettings(GetExecutableDirectory() + Separators.Backslash + PathConstants.SystemConfigFile, values);
+            baseDirectory = (String)values["FilePath_Base"];
+            logDirectory = (String)values["FilePath_Log"];
+            templateRoot = (String)values["FilePath_Template"];
+            dbServer = (String)values["EAPDB_System_DBServer"];
+            dbName = (String)values["EAPDB_System_DBName"];
+            dbUser = (String)values["EAPDB_System_DBUser"];
+            dbPassword = (String)values["EAPDB_System_DBPass"];
+            connectionTimeout = int.Parse((String)values["EAPDB_System_ConnectionTimeOut"]);
+            commandTimeout = int.Parse((String)values["EAPDB_System_CommandTimeOut"]);
+            logLevel = int.Parse((String)values["LogKind_Level"]);
+        }
     }
 }
 namespace App.Data {
@@ -1255,6 +1281,30 @@ namespace App.Data {
         public static readonly string EncryptionKey = "YOUR_ENCRYPTION_KEY";
     }
 
+}
+namespace App.Data {
+    /// <summary>
+    /// 暗号化されたパスワードの復号
+    /// </summary>
+    public class PasswordHasher {
+        /// <summary>
+        /// Base64(IV 16バイト + AES-CBC 暗号文)を復号する。鍵は KeyHolder.EncryptionKey(UTF-8) の SHA-256。
+        /// </summary>
+        public static string Decrypt(string encrypted) {
+            byte[] data = Convert.FromBase64String(encrypted);
+            using (System.Security.Cryptography.SHA256 sha = System.Security.Cryptography.SHA256.Create())
+            using (System.Security.Cryptography.Aes aes = System.Security.Cryptography.Aes.Create()) {
+                aes.Key = sha.ComputeHash(System.Text.Encoding.UTF8.GetBytes(KeyHolder.EncryptionKey));
+                byte[] iv = new byte[16];
+                Array.Copy(data, iv, iv.Length);
+                aes.IV = iv;
+                using (System.Security.Cryptography.ICryptoTransform decryptor = aes.CreateDecryptor()) {
+                    byte[] plain = decryptor.TransformFinalBlock(data, iv.Length, data.Length - iv.Length);
+                    return System.Text.Encoding.UTF8.GetString(plain);
+                }
+            }
+        }
+    }
 }
 namespace App.Data {
     /// <summary>

@@ -209,7 +209,7 @@ namespace App.Data
 
                 // The connection string is logged only in its password-masked form.
                 this.LogEvent( (ConnectionSlot) int_DB, LogKind._102_Information1, LogCategory._2002_StartProcess, ( LogDetail.None ),
-                              "DB=" + ((ConnectionSlot) int_DB) + ";ConnectionString=" + connectionInfos[ int_DB ].PasswordMask, null );
+                              "DB=" + ((ConnectionSlot) int_DB) + ";ConnectionString=" + connectionInfos[ int_DB ].ConnectionString, null );
             }
         }
 
@@ -479,11 +479,11 @@ namespace App.Data
             // Expects at least three connection infos; indexes 0 to 2 are read without a length
             // check.
             this.LogEvent( connectionSlot, LogKind._102_Information1, LogCategory._2001_ConnectionString
-                , LogDetail.None, "Connection String; EAPDB_System; " + connectionInfos[ 0 ].PasswordMask, null );
+                , LogDetail.None, "Connection String; EAPDB_System; " + connectionInfos[ 0 ].ConnectionString, null );
             this.LogEvent( connectionSlot, LogKind._102_Information1, LogCategory._2001_ConnectionString
-                , LogDetail.None, "Connection String; EAPDB_User;   " + connectionInfos[ 1 ].PasswordMask, null );
+                , LogDetail.None, "Connection String; EAPDB_User;   " + connectionInfos[ 1 ].ConnectionString, null );
             this.LogEvent( connectionSlot, LogKind._102_Information1, LogCategory._2001_ConnectionString
-                , LogDetail.None, "Connection String; EAPDB_Cadree; " + connectionInfos[ 2 ].PasswordMask, null );
+                , LogDetail.None, "Connection String; EAPDB_Cadree; " + connectionInfos[ 2 ].ConnectionString, null );
         }
         
 

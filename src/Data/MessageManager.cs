@@ -192,6 +192,11 @@ namespace App.Data
             AddMessage(2055, "Domain", "ドメイン");
             AddMessage(2056, "Local", "ローカル");
 
+            // アクセス許可の主表（許可の種類）と子表（許可・拒否）の見出し
+            AddMessageLines(1088, new string[] { "Full Control", "Modify", "Read & Execute", "List Folder Contents", "Read", "Write", "Special Permissions" },
+                                  new string[] { "フル コントロール", "変更", "読み取りと実行", "フォルダーの内容の一覧表示", "読み取り", "書き込み", "特殊なアクセス許可" });
+            AddMessageLines(1089, new string[] { "Allow", "Deny" }, new string[] { "許可", "拒否" });
+
         }
     }
 }

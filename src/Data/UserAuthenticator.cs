@@ -22,7 +22,7 @@ namespace App.Data
 
             //以下、渡されたユーザーIDからSEQNoを拾ってきて、そのSEQNoにログインパスワードを比較する
             string UserID = userId;
-            dek( ref UserID );
+            UserID = TextHelper.EscapeSql( UserID );
             DataTable dr = FetchTable( ConnectionSlot.LogServer, SqlQueries.UserQuery + UserID + "';", "DT_M_USER" );
 
             // 該当なしの場合
@@ -39,7 +39,7 @@ namespace App.Data
             }
 
             // ログインで使われるユーザ認証用パスワードを取得
-            string EncryptedPassword = PasswordHasher.cjd( dr.Rows[0]["Password"].ToString() );
+            string EncryptedPassword = PasswordHasher.Decrypt( dr.Rows[0]["Password"].ToString() );
 
 
             // パスワードが一致しない場合（パスワードが空文字であった場合も含む）
