@@ -1488,12 +1488,18 @@ namespace App.Data {
             // With no resolver, external DTDs and entities referenced by the file are not fetched.
             reader.XmlResolver = null;
             while (reader.Read()) {//xmlファイルを一行ずつ読み込む
-                if (reader.NodeType == System.Xml.XmlNodeType.Element) {
+                while (reader.NodeType == System.Xml.XmlNodeType.Element) {
                     // Every element, however deeply nested, becomes one flat entry keyed by its
                     // local name, so prefixes are dropped and a repeated name keeps the last value
                     // read. ReadString returns only the text up to the element's first child
                     // markup, so a parent element usually stores an empty string.
+                    // ReadString stops on a parent's first child, which the inner loop then reads;
+                    // an empty element does not move the reader, so it ends the inner loop.
+                    bool isEmpty = reader.IsEmptyElement;
                     settings[reader.LocalName] = reader.ReadString();//プロパティファイルの値
+                    if (isEmpty) {
+                        break;
+                    }
                 }
             }
             reader.Close();//リソースの開放
