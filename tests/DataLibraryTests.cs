@@ -180,6 +180,19 @@ public class DataLibraryTests
         Assert.Contains("Description=" + marker, LogText());
     }
 
+    class Context : OrganizationContext
+    {
+        public Context(Hashtable settings, Hashtable session) { Initialize(settings, session, "ip", "sid", "uid", "bid", "form"); }
+    }
+
+    [Fact]
+    public void OrganizationContext_BuildsTempPathFromSettingsAndSession()
+    {
+        Hashtable settings = new Hashtable { { "FilePath_Application_Organization_Temporary", "T" } };
+        Hashtable session = new Hashtable { { SessionKeys.OrganizationSeqNoKey, "1" }, { SessionKeys.UserSeqNoKey, "2" } };
+        Assert.Matches(@"^T/a_1_2_\d{14}\.xls$", new Context(settings, session).BuildTempFilePath("C:/in/a.xls"));
+    }
+
     [Fact]
     public void Query_WithEmptyTableName_IsRefusedAndLoggedToFile()
     {
