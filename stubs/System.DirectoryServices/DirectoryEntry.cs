@@ -257,7 +257,8 @@ namespace System.DirectoryServices
                 ArrayList list = new ArrayList();
                 foreach (sbyte[] raw in attribute.ByteValueArray)
                 {
-                    byte[] bytes = (byte[])(Array)raw;
+                    byte[] bytes = new byte[raw.Length];
+                    Buffer.BlockCopy(raw, 0, bytes, 0, raw.Length);
                     if (syntax == "1.3.6.1.4.1.1466.115.121.1.27")
                     {
                         list.Add(int.Parse(Encoding.UTF8.GetString(bytes)));
