@@ -38,8 +38,8 @@ namespace System.DirectoryServices
         /// <summary>The most results a search returns; 0 for no limit.</summary>
         public int SizeLimit { get; set; }
 
-        // Kept for the callers. The stand-in's slapd has no size limit of its own, so one search
-        // returns all that a paged one would; results are always held, so CacheResults holds.
+        // Kept as set, with no effect: the stand-in's slapd has no size limit of its own, so one
+        // search returns what a paged one would, and the results are always complete and held.
         public int PageSize { get; set; }
 
         public bool Asynchronous { get; set; }

@@ -8,6 +8,7 @@ here=$(cd "$(dirname "$0")" && pwd)
 server=${STANDIN_LDAP_SERVER:-127.0.0.1:38900}
 run=${STANDIN_LDAP_DIR:-/tmp/standin-slapd}
 host=$(hostname)
+"$here/stop.sh"
 rm -rf "$run"
 mkdir -p "$run/data" "$run/winnt"
 sed -e "s|@HERE@|$here|g" -e "s|@RUN@|$run|g" "$here/slapd.conf" > "$run/slapd.conf"
