@@ -4,6 +4,8 @@ set -euo pipefail
 cd "$(dirname "$0")/.."
 
 dotnet build tests/Tests.csproj -nologo -v q
+stubs/ldap/start.sh
+trap stubs/ldap/stop.sh EXIT
 export MONO_IOMAP=all
 runner="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 set +e
