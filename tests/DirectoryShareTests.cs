@@ -6,14 +6,14 @@ namespace Tests
     // L6-L8 の、ディレクトリ サーバーなしで動く部分
     public class DirectoryShareTests
     {
-        private static AccountQuery Query(string filter)
+        internal static AccountQuery Query(string filter)
         {
             AccountQuery query;
             query.Filter = filter;
             return query;
         }
 
-        private static LookupOptions Options(string body)
+        internal static LookupOptions Options(string body)
         {
             LookupOptions options;
             options.Body = body;

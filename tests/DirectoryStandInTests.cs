@@ -3,6 +3,7 @@ using System.Collections;
 using System.DirectoryServices;
 using App.Data;
 using Xunit;
+using static Tests.DirectoryShareTests;
 
 namespace Tests
 {
@@ -13,20 +14,6 @@ namespace Tests
     {
         private const string DomainSid = "S-1-5-21-1004336348-1177238915-682003330";
         private const string SalesStaff = "CN=Sales Staff,OU=Sales,DC=example,DC=local";
-
-        private static AccountQuery Query(string filter)
-        {
-            AccountQuery query;
-            query.Filter = filter;
-            return query;
-        }
-
-        private static LookupOptions Options(string body)
-        {
-            LookupOptions options;
-            options.Body = body;
-            return options;
-        }
 
         private static AccountInfo Account(string value)
         {
