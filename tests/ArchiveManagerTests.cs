@@ -74,12 +74,20 @@ namespace Tests
         }
 
         [Fact]
-        public void CancelStopsPackingAndLeavesNoArchive()
+        public void CancelStopsPackingAndUnpackingAndLeavesNoPartialFile()
         {
             ArchiveManager manager = null;
             manager = new ArchiveManager((kind, value) => { if (kind == MessageKind.ShowMessageInfo) manager.Cancel(); });
             Assert.Throws<CancelledException>(() => manager.SaveArchive(source, archive, "secret"));
             Assert.False(File.Exists(archive));
+
+            // 展開: big.bin の途中でキャンセルしても一時ファイルを残さない
+            new ArchiveManager((kind, value) => { }).SaveArchive(source, archive, "secret");
+            string target = Path.Combine(root, "out");
+            Directory.CreateDirectory(target);
+            manager = new ArchiveManager((kind, value) => { if (kind == MessageKind.ShowArBar && (int)value > 0 && (int)value < 100) manager.Cancel(); });
+            Assert.Throws<CancelledException>(() => manager.ExtractArchive(target, archive, "secret"));
+            Assert.Empty(Directory.GetFiles(target, "*.tmp", SearchOption.AllDirectories));
         }
     }
 }

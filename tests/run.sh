@@ -1,5 +1,5 @@
 #!/usr/bin/env bash
-# Builds the program and the tests, then runs every test under mono.
+# Builds the program and the tests, then runs every test under mono (the form tests on xvfb-run's display).
 set -euo pipefail
 cd "$(dirname "$0")/.."
 
@@ -9,7 +9,7 @@ trap stubs/ldap/stop.sh EXIT
 export MONO_IOMAP=all
 runner="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 set +e
-mono "$runner" tests/bin/Debug/net48/Tests.dll -noshadow -parallel none | tee /tmp/xunit.out
+xvfb-run -a mono "$runner" tests/bin/Debug/net48/Tests.dll -noshadow -parallel none | tee /tmp/xunit.out
 status=${PIPESTATUS[0]}
 set -e
 # 最終行に件数を出す

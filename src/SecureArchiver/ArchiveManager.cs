@@ -37,6 +37,8 @@ namespace SecureArchiver
         private ProgressCallback callback;
         // キャンセル要求
         private volatile bool cancelRequested;
+        // キャンセルした時に展開中だったエントリー
+        private ZipEntry cancelledEntry;
 
         public ArchiveManager(ProgressCallback callback)
         {
@@ -198,6 +200,14 @@ namespace SecureArchiver
                     zip.ExtractProgress += Zip_ExtractProgress;
                     zip.ExtractAll(folder);
                 }
+                // 途中で止めたエントリーの一時ファイル(DotNetZip-*.tmp)は残さない
+                if (cancelledEntry != null)
+                {
+                    foreach (string temp in Directory.GetFiles(Path.GetDirectoryName(Path.Combine(folder, cancelledEntry.FileName)), "DotNetZip-*.tmp"))
+                    {
+                        File.Delete(temp);
+                    }
+                }
             }
             finally
             {
@@ -265,6 +275,7 @@ namespace SecureArchiver
         {
             if (cancelRequested)
             {
+                cancelledEntry = e.CurrentEntry;
                 e.Cancel = true;
                 return;
             }
