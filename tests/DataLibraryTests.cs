@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Data;
 using System.Data.SqlClient;
 using System.Globalization;
 using System.IO;
@@ -52,7 +53,7 @@ public class DataLibraryTests
             "<EAPDB_System_DBServer>" + ClosedServer + "</EAPDB_System_DBServer><EAPDB_System_DBName>EAPDB_Test</EAPDB_System_DBName>" +
             "<EAPDB_System_DBUser>tester</EAPDB_System_DBUser><EAPDB_System_DBPass>" + Encrypt(PlainPassword) + "</EAPDB_System_DBPass>" +
             "<EAPDB_System_ConnectionTimeOut>1</EAPDB_System_ConnectionTimeOut><EAPDB_System_CommandTimeOut>7</EAPDB_System_CommandTimeOut>" +
-            "<LogKind_Level>30</LogKind_Level></EAP_System>");
+            "<LogKind_Level>30</LogKind_Level><ApplicationName>App</ApplicationName><DebugMode>true</DebugMode></EAP_System>");
         Hashtable settings = new Hashtable();
         Assert.True(ConnectionSetup.InitConnectionInfos(settings));
         return settings;
@@ -160,6 +161,9 @@ public class DataLibraryTests
         Assert.Equal(ClosedServer + "/EAPDB_Test", settings["EAPDB_System_DBNameForInfomation"]);
         Assert.Equal("/base/", RuntimeSettings.GetBaseDirectory());
         Assert.Equal("/tpl/", RuntimeSettings.GetTemplateRoot());
+        Assert.Equal("App", RuntimeSettings.GetApplicationName());
+        Assert.True(RuntimeSettings.IsDebugMode());
+        Assert.Null(RuntimeSettings.GetLicenseKey());
     }
 
     [Fact]
@@ -202,6 +206,39 @@ public class DataLibraryTests
         Exception e = Assert.Throws<Exception>(() => DbHelper.FillDataTable(session, QueryKind.Fill, null, null, null, ref returnValue));
         Assert.Equal("Data TableNameに名前を指定してください", e.Message);
         Assert.Contains("SessionID=" + session.SessionId, LogText());
+    }
+
+    // A session inside the caller's own transaction, on a connection that was never opened: a call
+    // that gets as far as running its command fails with InvalidOperationException.
+    static DbSession UnopenedSession(string sql)
+    {
+        return new DbSession { Mode = TransactionMode.Sql, Connection = new SqlConnection(), CachedData = new DataSet(), Adapters = new AdapterCache(), SqlId = 1, Sql = sql, TableName = "t" };
+    }
+
+    [Fact]
+    public void StoredProcedure_GetsValuesOnlyAsParametersAndRunsWithoutAny()
+    {
+        int returnValue = 0;
+        DbSession session = UnopenedSession("dbo.p_Count");
+        Assert.Throws<InvalidOperationException>(() => DbHelper.FillDataTable(session, QueryKind.WithOutput, new[] { "5" }, new[] { "@id" }, new[] { SqlDbType.Int }, ref returnValue));
+        Assert.Equal("dbo.p_Count", session.Sql);
+        Assert.Equal(5, session.Adapters["t"].SelectCommand.Parameters["@id"].Value);
+        Assert.Throws<InvalidOperationException>(() => DbHelper.FillDataTable(session, QueryKind.WithOutput, null, null, null, ref returnValue));
+        Assert.Equal(1, session.Adapters["t"].SelectCommand.Parameters.Count);
+        Assert.Throws<InvalidOperationException>(() => DbHelper.ExecuteNonQuery(session, ExecKind.ScalarWithOutput, new[] { "5" }, new[] { "@id" }, new[] { SqlDbType.Int }, ref returnValue));
+        Assert.Throws<InvalidOperationException>(() => DbHelper.ExecuteNonQuery(session, ExecKind.ScalarWithOutput, null, null, null, ref returnValue));
+        Assert.Equal("dbo.p_Count", session.Sql);
+    }
+
+    [Fact]
+    public void Query_ValuesReplaceQuestionMarksInTurnAndMustMatchTheirCount()
+    {
+        int returnValue = 0;
+        DbSession session = UnopenedSession("a='?' AND b='?'");
+        Assert.Throws<InvalidOperationException>(() => DbHelper.ExecuteNonQuery(session, ExecKind.Scalar, new[] { "x?y", "z" }, null, null, ref returnValue));
+        Assert.Equal("a='x?y' AND b='z'", session.Sql);
+        Exception e = Assert.Throws<Exception>(() => DbHelper.ExecuteNonQuery(UnopenedSession("a=?"), ExecKind.Scalar, new[] { "1", "2" }, null, null, ref returnValue));
+        Assert.StartsWith("Error; DBMacro; ReplaceQuestion; ?の数と条件の数が一致していません。", e.Message);
     }
 
     [Theory]

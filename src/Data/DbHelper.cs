@@ -256,7 +256,8 @@ namespace App.Data
                     {
                         session.Sql = session.Sql.Replace( "?", "0" );
                     }
-                    else
+                    // SQLプロシージャの値はパラメータにだけ渡す
+                    else if ( kind != QueryKind.StoredProcedure )
                     {
                         ReplaceQuestionMarks( ref session.Sql, conditions );
                     }
@@ -399,6 +400,8 @@ namespace App.Data
                     }
 
                     sql = sql.Substring( 0, spt ) + values[i] + sql.Substring( spt + 1 );
+                    // 次の?は置き換えた値の後ろから探す
+                    spt += ( values[i] ?? "" ).Length;
                 }
             }
 
@@ -410,8 +413,9 @@ namespace App.Data
             prm = cmd.Parameters.Add( "nReturn", System.Data.SqlDbType.Int );
             prm.Direction = System.Data.ParameterDirection.ReturnValue;
 
+            // パラメータ名がnullならパラメータなし
             SqlParameter pr = null;
-            for ( int i = 0; i < names.Length; i++ )
+            for ( int i = 0; names != null && i < names.Length; i++ )
             {
                 pr = cmd.Parameters.Add( names[i], types[i] );
                 pr.Direction = System.Data.ParameterDirection.Input;
@@ -645,7 +649,8 @@ namespace App.Data
                 cmd.CommandTimeout = session.CommandTimeout;
 
                 SqlParameter prm = null;
-                if ( session.SqlId != ProgramCodes.Unlimited )
+                // SQLプロシージャの値はパラメータにだけ渡す
+                if ( session.SqlId != ProgramCodes.Unlimited && kind != ExecKind.StoredProcedure )
                 {
                     ReplaceQuestionMarks( ref session.Sql, values );
                 }

@@ -1009,6 +1009,20 @@ namespace App.Data {
             connectionTimeout = int.Parse((String)values["EAPDB_System_ConnectionTimeOut"]);
             commandTimeout = int.Parse((String)values["EAPDB_System_CommandTimeOut"]);
             logLevel = int.Parse((String)values["LogKind_Level"]);
+            applicationName = (String)values["ApplicationName"];
+            cultureName = (String)values["CultureName"];
+            systemVersion = (String)values["SystemVersion"];
+            clientName = (String)values["ClientName"];
+            debugMode = Convert.ToBoolean(values["DebugMode"]);
+            traceEnabled = Convert.ToBoolean(values["TraceEnabled"]);
+            licenseKey = (String)values["LicenseKey"];
+            serviceUrl = (String)values["ServiceUrl"];
+            secure = Convert.ToBoolean(values["Secure"]);
+            singleUser = Convert.ToBoolean(values["SingleUser"]);
+            readOnly = Convert.ToBoolean(values["ReadOnly"]);
+            authMode = (String)values["AuthMode"];
+            loginPath = (String)values["LoginPath"];
+            userKey = (String)values["UserKey"];
         }
     }
 }
