@@ -1,9 +1,11 @@
 #!/usr/bin/env bash
-# Builds the program and the tests, then runs every test under mono (the form tests on xvfb-run's display).
+# Builds the program, the tests and the README's example, then runs every test under mono (the form
+# tests on xvfb-run's display).
 set -euo pipefail
 cd "$(dirname "$0")/.."
 
 dotnet build tests/Tests.csproj -nologo -v q
+dotnet build examples/DataLibrary/DataLibrary.csproj -nologo -v q
 stubs/ldap/start.sh
 trap stubs/ldap/stop.sh EXIT
 export MONO_IOMAP=all
