@@ -37,7 +37,7 @@ namespace SecureArchiver
         private ProgressCallback callback;
         // キャンセル要求
         private volatile bool cancelRequested;
-        // キャンセルした時に展開中だったエントリー
+        // キャンセルした時に書き込み中だったエントリー
         private ZipEntry cancelledEntry;
 
         public ArchiveManager(ProgressCallback callback)
@@ -275,7 +275,8 @@ namespace SecureArchiver
         {
             if (cancelRequested)
             {
-                cancelledEntry = e.CurrentEntry;
+                // 書き込みの途中で止めたエントリーは一時ファイルが残る
+                if (e.EventType == ZipProgressEventType.Extracting_EntryBytesWritten) cancelledEntry = e.CurrentEntry;
                 e.Cancel = true;
                 return;
             }
