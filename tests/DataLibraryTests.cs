@@ -231,12 +231,17 @@ public class DataLibraryTests
     }
 
     [Fact]
-    public void Query_ValuesReplaceQuestionMarksInTurnAndMustMatchTheirCount()
+    public void Query_ValuesGoAsParametersInTurnAndMustMatchTheirCount()
     {
         int returnValue = 0;
-        DbSession session = UnopenedSession("a='?' AND b='?'");
-        Assert.Throws<InvalidOperationException>(() => DbHelper.ExecuteNonQuery(session, ExecKind.Scalar, new[] { "x?y", "z" }, null, null, ref returnValue));
-        Assert.Equal("a='x?y' AND b='z'", session.Sql);
+        DbSession session = UnopenedSession("a=? AND b=?");
+        Assert.Throws<InvalidOperationException>(() => DbHelper.FillDataTable(session, QueryKind.Fill, new[] { "o'neil?", "z" }, null, null, ref returnValue));
+        Assert.Equal("a=@Condition0 AND b=@Condition1", session.Sql);
+        Assert.Equal("o'neil?", session.Adapters["t"].SelectCommand.Parameters["@Condition0"].Value);
+        Assert.Equal("z", session.Adapters["t"].SelectCommand.Parameters["@Condition1"].Value);
+        session = UnopenedSession("a=?");
+        Assert.Throws<InvalidOperationException>(() => DbHelper.ExecuteNonQuery(session, ExecKind.Scalar, new[] { "o'neil" }, null, null, ref returnValue));
+        Assert.Equal("a=@Condition0", session.Sql);
         Exception e = Assert.Throws<Exception>(() => DbHelper.ExecuteNonQuery(UnopenedSession("a=?"), ExecKind.Scalar, new[] { "1", "2" }, null, null, ref returnValue));
         Assert.StartsWith("Error; DBMacro; ReplaceQuestion; ?の数と条件の数が一致していません。", e.Message);
     }

@@ -113,6 +113,7 @@ namespace Tests
         [Theory]
         [InlineData(@"\\srv\share\dir\", @"\\srv\share", @"\\srv\share\dir", "share")]
         [InlineData(@"\\srv\share", @"\\srv\share", @"\\srv\share", "share")]
+        [InlineData(@"\\srv", @"\\srv", @"\\srv", @"\\srv")]
         public void ParseSharePath_Unc(string path, string root, string full, string share)
         {
             ShareHelper.ParsedSharePath parsed = ShareHelper.ParseSharePath(path);

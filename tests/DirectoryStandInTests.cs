@@ -119,8 +119,9 @@ namespace Tests
             // グループの memberof に Everyone は付かない
             Assert.Equal(new ArrayList { "CN=Share Users,CN=Users,DC=example,DC=local" }, account.GetMemberOf());
 
+            // 検索できない CN は空のアカウントではなく null
             source.Row = "CN=Nobody,DC=example,DC=local";
-            Assert.Equal(DirectoryAccount.AccountSource.None, AccountResolver.GetNTAccountPropertyByCN(AccountResolver.NameFormat.Default, source).GetSource());
+            Assert.Null(AccountResolver.GetNTAccountPropertyByCN(AccountResolver.NameFormat.Default, source));
         }
 
         // FindAllPaged: 件数の上限と、ユーザーのフィルター

@@ -84,6 +84,8 @@ namespace App.Data
             {
                 string em = "Error=検索できませんでした。(GetNTAccountPropertyByCN)";
                 ErrorLogger.WriteErrorLog( em, exc );
+                // 検索できなかった場合は空のアカウントを返さない
+                pr = null;
             }
 
             return pr;

@@ -46,6 +46,7 @@ namespace App.Data
                         {
                             if ( string.Compare( childDE.Name, account.Value, true ) != 0 )
                             {
+                                childDE.Dispose();
                                 continue;
                             }
 
@@ -55,6 +56,7 @@ namespace App.Data
 
                         if ( childDE.Properties["objectSid"].Count == 0 )
                         {
+                            childDE.Dispose();
                             continue;
                         }
 
@@ -64,6 +66,7 @@ namespace App.Data
                         IdentityReference iref = NtAccountResolver.ToIdentityReference( sid );
                         if ( string.Compare( iref.ToString(), account.Value, true ) != 0 )
                         {
+                            childDE.Dispose();
                             continue;
                         }
 

@@ -255,7 +255,11 @@ namespace App.Data
 
         public string GetPathWithoutPrefix()
         {
-            // "LDAP://"をカット
+            // "LDAP://"をカット(既定のエントリーのようにパスが空ならそのまま)
+            if (!this.Entry.Path.StartsWith(LdapPrefix))
+            {
+                return this.Entry.Path;
+            }
             return this.Entry.Path.Substring(LdapPrefix.Length);
         }
 
@@ -603,7 +607,10 @@ namespace App.Data
                     // cached. A computer with no children leaves parentPath null and throws below.
                     foreach (DirectoryEntry child in computerEntry.Children)
                     {
-                        parentPath = child.Parent.Path;
+                        using (DirectoryEntry parent = child.Parent)
+                        {
+                            parentPath = parent.Path;
+                        }
 
                         child.Dispose();
 

@@ -74,7 +74,7 @@ namespace App.Data
             catch ( Exception exc )
             {
                 WriteLog( session, LogKind.Error40_DB_SQLFailure, LogCategory.Info9_DBMACRO_BeginTran_Sub, LogDetail.None, mode.ToString(), exc );
-                throw exc;
+                throw;
             }
         }
 
@@ -162,7 +162,7 @@ namespace App.Data
                     WriteLog( session, LogKind.Error40_DB_SQLFailure, LogCategory.Info11_DBMACRO_CommitRollBack_Sub, LogDetail.None, mode.ToString(), exc );
                 }
 
-                throw exc;
+                throw;
             }
         }
 
@@ -259,7 +259,7 @@ namespace App.Data
                     // SQLプロシージャの値はパラメータにだけ渡す
                     else if ( kind != QueryKind.StoredProcedure )
                     {
-                        ReplaceQuestionMarks( ref session.Sql, conditions );
+                        ReplaceQuestionMarks( da.SelectCommand, ref session.Sql, conditions );
                     }
                 }
 
@@ -317,7 +317,7 @@ namespace App.Data
             {
                 StepTransaction( session, TransactionStep.Fail );
                 WriteLog( session, LogKind.Error40_DB_SQLFailure, LogCategory.Info4_DBMACRO_OffLine_Data, LogDetail.None, DescribeSql( session ), exc );
-                throw exc;
+                throw;
             }
         }
 
@@ -334,6 +334,7 @@ namespace App.Data
                 rv = true;
 
                 // オンラインの場合
+                try
                 {
                     // データベースに接続する
                     sessions[idx] = new DbSession();
@@ -366,6 +367,16 @@ namespace App.Data
                     sessions[idx].LogCommand.CommandType = System.Data.CommandType.Text;
                     sessions[idx].LogCommand.CommandTimeout = infos[idx].MaxPoolSize;
                 }
+                catch
+                {
+                    // 開いた接続を閉じ、次の呼び出しで接続し直せるようにスロットを空ける
+                    if ( sessions[idx].Connection != null )
+                    {
+                        sessions[idx].Connection.Close();
+                    }
+                    sessions[idx] = null;
+                    throw;
+                }
 
 
             }
@@ -384,7 +395,8 @@ namespace App.Data
         }
 
 
-        private static void ReplaceQuestionMarks( ref string sql, string[] values )
+        // ?を順にパラメータ名に置き換え、値はパラメータで渡す
+        private static void ReplaceQuestionMarks( SqlCommand cmd, ref string sql, string[] values )
         {
             if ( values != null )
             {
@@ -399,9 +411,11 @@ namespace App.Data
                         throw exc;
                     }
 
-                    sql = sql.Substring( 0, spt ) + values[i] + sql.Substring( spt + 1 );
-                    // 次の?は置き換えた値の後ろから探す
-                    spt += ( values[i] ?? "" ).Length;
+                    string name = "@Condition" + i;
+                    sql = sql.Substring( 0, spt ) + name + sql.Substring( spt + 1 );
+                    cmd.Parameters.AddWithValue( name, values[i] ?? "" );
+                    // 次の?は置き換えたパラメータ名の後ろから探す
+                    spt += name.Length;
                 }
             }
 
@@ -531,8 +545,8 @@ namespace App.Data
                 // データ更新時のエラー処理を追加
                 da.RowUpdated += new SqlRowUpdatedEventHandler( OnRowUpdated );
 
-                // DataTableを引数にとるUpdateメソッドでデータベース側を更新する
-                da.Update( session.CachedData, session.TableName );
+                // DataTableを引数にとるUpdateメソッドでデータベース側を更新する(戻り値は更新件数)
+                rb = da.Update( session.CachedData, session.TableName );
 
 
                 DataSet ds = new DataSet();
@@ -568,7 +582,7 @@ namespace App.Data
             {
                 StepTransaction( session, TransactionStep.Fail );
                 WriteLog( session, LogKind.Error40_DB_SQLFailure, LogCategory.Info12_DBMACRO_Commit_Data, LogDetail.None, DescribeSql( session ), exc );
-                throw exc;
+                throw;
             }
             finally
             {
@@ -652,7 +666,7 @@ namespace App.Data
                 // SQLプロシージャの値はパラメータにだけ渡す
                 if ( session.SqlId != ProgramCodes.Unlimited && kind != ExecKind.StoredProcedure )
                 {
-                    ReplaceQuestionMarks( ref session.Sql, values );
+                    ReplaceQuestionMarks( cmd, ref session.Sql, values );
                 }
 
                 if ( kind == ExecKind.StoredProcedure )
@@ -682,7 +696,7 @@ namespace App.Data
             {
                 StepTransaction( session, TransactionStep.Fail );
                 WriteLog( session, LogKind.Error40_DB_SQLFailure, LogCategory.Info5_DBMACRO_Execute_Data, LogDetail.None, DescribeSql( session ), exc );
-                throw exc;
+                throw;
             }
 
             return ac;
@@ -700,7 +714,7 @@ namespace App.Data
             }
             catch ( Exception exc )
             {
-                throw exc;
+                throw;
             }
         }
 
@@ -721,7 +735,7 @@ namespace App.Data
             }
             catch ( Exception exc )
             {
-                throw exc;
+                throw;
             }
 
         }

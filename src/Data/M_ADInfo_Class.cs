@@ -74,10 +74,13 @@ namespace App.Data {
         /// </summary>
         public void SetRecord(NtAccountResolver accountRecord)
         {
-            // Only source and record change here. The groups and memberOf lists and any earlier
-            // search result or entry stay as they were.
+            // Only source, record and the two lists change here. Any earlier search result or
+            // entry stays as it was; clearing both lists makes GetGroups and GetMemberOf read
+            // again for the new account.
             source = AccountSource.Unset;
             record = accountRecord;
+            groups = null;
+            memberOf = null;
         }
         /// <summary>
         /// SetFromSearchメソッドであり、設定初期化用メソッドです。
@@ -522,18 +525,20 @@ namespace App.Data {
                 // The list is static, so it is loaded once per process and shared by every
                 // instance.
                 if (groupPaths == null) { //CacheData
-                    groupPaths = new ArrayList();
+                    // The list is kept only once the search has filled it.
+                    ArrayList paths = new ArrayList();
                     using (AdSearcher searcher = new AdSearcher(AdSearcher.GetConnectionInfo())) {
                         searcher.SetUsersFilter();
                         SearchResultCollection results = null;
                         results = searcher.FindAllPaged();
                         if (results != null) {
                             foreach (SearchResult result in results) {
-                                groupPaths.Add(result.Path.Substring("LDAP://".Length));
+                                paths.Add(result.Path.Substring("LDAP://".Length));
                             }
                         }
                         results.Dispose();
                     }
+                    groupPaths = paths;
                 }
                 return groupPaths;
             }
@@ -1040,18 +1045,18 @@ namespace App.Data {
             Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.ClassesRoot.OpenSubKey(keyPath);
             // A missing value returns null. A non-string value such as a DWORD makes the cast
             // throw InvalidCastException.
-            String value = (String)key.GetValue(valueName);
+            Object value = key.GetValue(valueName);
             key.Close();
-            return value;
+            return (String)value;
         }
         /// <summary>
         /// レジストリー読み込み共通部品(HKEY_CURRENT_USER)です。
         /// </summary>
         public static string ReadCurrentUserValue(String keyPath, String valueName) {
             Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(keyPath);
-            String value = (String)key.GetValue(valueName);
+            Object value = key.GetValue(valueName);
             key.Close();
-            return value;
+            return (String)value;
         }
 
         /// <summary>
@@ -1059,27 +1064,27 @@ namespace App.Data {
         /// </summary>
         public static string ReadLocalMachineValue(String keyPath, String valueName) {
             Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(keyPath);
-            String value = (String)key.GetValue(valueName);
+            Object value = key.GetValue(valueName);
             key.Close();
-            return value;
+            return (String)value;
         }
         /// <summary>
         /// レジストリー読み込み共通部品(HKEY_USERS)です。
         /// </summary>
         public static string ReadUsersValue(String keyPath, String valueName) {
             Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.Users.OpenSubKey(keyPath);
-            String value = (String)key.GetValue(valueName);
+            Object value = key.GetValue(valueName);
             key.Close();
-            return value;
+            return (String)value;
         }
         /// <summary>
         /// レジストリー読み込み共通部品(HKEY_CURRENT_CONFIG)です。
         /// </summary>
         public static string ReadCurrentConfigValue(String keyPath, String valueName) {
             Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.CurrentConfig.OpenSubKey(keyPath);
-            String value = (String)key.GetValue(valueName);
+            Object value = key.GetValue(valueName);
             key.Close();
-            return value;
+            return (String)value;
         }
 
         /// <summary>
@@ -1511,22 +1516,26 @@ namespace App.Data {
             System.Xml.XmlTextReader reader = new System.Xml.XmlTextReader(filePath);
             // With no resolver, external DTDs and entities referenced by the file are not fetched.
             reader.XmlResolver = null;
-            while (reader.Read()) {//xmlファイルを一行ずつ読み込む
-                while (reader.NodeType == System.Xml.XmlNodeType.Element) {
-                    // Every element, however deeply nested, becomes one flat entry keyed by its
-                    // local name, so prefixes are dropped and a repeated name keeps the last value
-                    // read. ReadString returns only the text up to the element's first child
-                    // markup, so a parent element usually stores an empty string.
-                    // ReadString stops on a parent's first child, which the inner loop then reads;
-                    // an empty element does not move the reader, so it ends the inner loop.
-                    bool isEmpty = reader.IsEmptyElement;
-                    settings[reader.LocalName] = reader.ReadString();//プロパティファイルの値
-                    if (isEmpty) {
-                        break;
+            try {
+                while (reader.Read()) {//xmlファイルを一行ずつ読み込む
+                    while (reader.NodeType == System.Xml.XmlNodeType.Element) {
+                        // Every element, however deeply nested, becomes one flat entry keyed by its
+                        // local name, so prefixes are dropped and a repeated name keeps the last value
+                        // read. ReadString returns only the text up to the element's first child
+                        // markup, so a parent element usually stores an empty string.
+                        // ReadString stops on a parent's first child, which the inner loop then reads;
+                        // an empty element does not move the reader, so it ends the inner loop.
+                        bool isEmpty = reader.IsEmptyElement;
+                        settings[reader.LocalName] = reader.ReadString();//プロパティファイルの値
+                        if (isEmpty) {
+                            break;
+                        }
                     }
                 }
             }
-            reader.Close();//リソースの開放
+            finally {
+                reader.Close();//リソースの開放
+            }
         }
     }
 }

@@ -23,7 +23,7 @@ namespace App.Data
 
         private static DataTable macroTable = null;
         private static readonly object macroTableLock = new object();
-        private static Hashtable cachedTables = null;
+        private static volatile Hashtable cachedTables = null;
         
         /// <summary>
         /// Must run before any other member, because connectionInfos and the log fields are read
@@ -138,14 +138,18 @@ namespace App.Data
                             int int_Insert = string_SQL_Lower.IndexOf ( "from", IndexCodes.Index0 );
                             // When the statement has no "from", the first IndexOf returns -1 and
                             // this search starts at 0, so the hint lands after the first token
-                            // instead. When no space follows the table name, int_Insert ends at -1
-                            // and Substring throws.
+                            // instead. When no space follows the table name, the table name ends
+                            // the text and the hint goes at the end.
                             int_Insert = string_SQL_Lower.IndexOf( " ", int_Insert );
                             do
                             {
                                 ++ int_Insert;
                             } while ( int_Insert < string_SQL_Lower.Length && string_SQL_Lower.Substring( int_Insert, 1 ) == " " );
                             int_Insert = string_SQL_Lower.IndexOf( " ", int_Insert );
+                            if ( int_Insert == -1 )
+                            {
+                                int_Insert = string_SQL_Lower.Length;
+                            }
 
                             string string_SQL_insert = string_SQL.Substring( IndexCodes.Index0, int_Insert );
                             string_SQL_insert += " with (XLOCK,ROWLOCK) ";
@@ -216,9 +220,9 @@ namespace App.Data
         
         protected DataTable LoadMacroTable( )
         {
-            // Double-checked load: the outer test skips the lock once the table is loaded, and the
+            // Double-checked load: the outer test skips the lock once the cache is complete, and the
             // inner test stops a second thread that waited on the lock from loading again.
-            if ( macroTable == null )
+            if ( cachedTables == null )
             {
                 lock( macroTableLock )
                 {
@@ -231,9 +235,10 @@ namespace App.Data
                         macroTable = this.FetchTable( ConnectionSlot._001_System, sySql, "DT_CAD_M_SQL" );
 
                         // While the cache is filled, FetchTable(cacheSeqNo) calls back into
-                        // LoadMacroTable. macroTable is already set at that point, so the call
-                        // returns at once and does not recurse or take the lock again.
-                        cachedTables = new Hashtable();
+                        // LoadMacroTable on this thread. The lock is re-entered and macroTable is
+                        // already set at that point, so the call returns at once and does not
+                        // recurse.
+                        Hashtable tables = new Hashtable();
                         // Only rows flagged IsCache are fetched here, and their results are kept
                         // for GetCachedTable.
                         foreach ( DataRow dataRow in macroTable.Select( "IsCache='True'" ) )
@@ -242,8 +247,10 @@ namespace App.Data
                             this.LogEvent( ConnectionSlot._002_EAPDB_System, LogKind._102_Information1, LogCategory._2112_GetCacheSQL1, (LogDetail.None), cacheSeqNo.ToString(), null );
                             // Hashtable.Add throws on a duplicate key, so two cached rows with the
                             // same SEQNo would fail the whole load.
-                            cachedTables.Add( cacheSeqNo, this.FetchTable( cacheSeqNo ) );
+                            tables.Add( cacheSeqNo, this.FetchTable( cacheSeqNo ) );
                         }
+                        // Other threads see the cache only once it is complete.
+                        cachedTables = tables;
                     }
                 }
             }
@@ -300,9 +307,13 @@ namespace App.Data
 
         public DataTable GetCachedTable( int int_SEQNo )
         {
-            // Gives null for a SEQNo that was not cached. If the macro table has never been
-            // loaded, cachedTables is still null and this throws.
-            return (DataTable) cachedTables[ int_SEQNo ];
+            // Gives null for a SEQNo that was not cached. A load under way on another thread is
+            // waited for; if the macro table has never been loaded, cachedTables is still null and
+            // this throws.
+            lock( macroTableLock )
+            {
+                return (DataTable) cachedTables[ int_SEQNo ];
+            }
         }
 
         public void ExecuteNonQuery( int int_SEQNo )

@@ -136,8 +136,7 @@ namespace App.Data
 			// relative path.
 			ComputerInfo result;
 			result.Key = "";
-			// Substring(0,2) throws when path is a single character.
-			if(path!="" && path.Substring(0,@"\\".Length)==@"\\")
+			if(path.StartsWith(@"\\"))
 			{
 				// For "\\srv\share\dir" the next backslash is at index 5, so the host is "srv";
 				// for "\\srv" there is none and everything after the \\ is taken.
@@ -187,10 +186,13 @@ namespace App.Data
 				//サーバーからのIndex検索
 				int serverIndex;
 				// For "\\srv\share\dir", serverIndex is 5 and shareIndex is 11, so RootPath
-				// becomes "\\srv\share".
+				// becomes "\\srv\share"; "\\srv" has neither, and the whole path is the root.
 				serverIndex=path.IndexOf(@"\",@"\\".Length);
-				int shareIndex;
-				shareIndex=path.IndexOf(@"\",serverIndex+@"\".Length);
+				int shareIndex=-1;
+				if(serverIndex!=-1)
+				{
+					shareIndex=path.IndexOf(@"\",serverIndex+@"\".Length);
+				}
 				if(shareIndex==-1)
 				{
 					//サーバー+共有までのパスかと思っているので
@@ -611,15 +613,15 @@ namespace App.Data
 				int pti, ptiStat, ptiFlg = 0;
 			
 				// Level 0 returns LOCALGROUP_USERS_INFO_0, one group-name pointer per entry,
-				// matching LocalGroupUserInfo. With a 1024-byte preferred length, a user with many
-				// groups can get only part of the list, since pti may be less than ptiStat.
+				// matching LocalGroupUserInfo; -1 is MAX_PREFERRED_LENGTH, so all groups come back
+				// in one call.
 				if(ShareHelper.NetUserGetLocalGroups(
 					computer.Key,
 					account.Value, 
 					0,
 					ptiFlg,
 					out ptiBuffer,
-					1024,
+					-1,
 					out pti,
 					out ptiStat)==0)
 				{
