@@ -49,8 +49,11 @@ namespace App.About
             esaencrypt = new ArchiveManager(new ProgressCallback(ESAFormSub));
             string ErrorMsg = "";
             bool IsPatheCheckOK = false;
-            if (PasswordOK) IsPatheCheckOK = esaencrypt.ValidateInput(TextBox_ArTargetPath.Text, TextBox_ArArchiveName.Text, TextBox_ArPassword1.Text, ref ErrorMsg);
-            else IsPatheCheckOK = esaencrypt.ValidateInput(TextBox_ExTargetPath.Text, TextBox_ExArchiveName.Text, TextBox_ExPassword.Text, ref ErrorMsg);
+            // 入力はフォームのスレッドで読み、ワーカースレッドへ渡す
+            string[] inputs;
+            if (PasswordOK) inputs = new string[] { TextBox_ArTargetPath.Text, TextBox_ArArchiveName.Text, TextBox_ArPassword1.Text };
+            else inputs = new string[] { TextBox_ExTargetPath.Text, TextBox_ExArchiveName.Text, TextBox_ExPassword.Text };
+            IsPatheCheckOK = esaencrypt.ValidateInput(inputs[0], inputs[1], inputs[2], ref ErrorMsg);
             
             // The worker starts only after the inputs pass validation; otherwise the error is
             // shown and the form goes back to Idle.
@@ -60,7 +63,7 @@ namespace App.About
                 // As a background thread, the worker does not keep the process alive once the
                 // window has closed.
                 workerThread.IsBackground = true;
-                workerThread.Start(esaencrypt);
+                workerThread.Start(new object[] { esaencrypt, inputs });
             }
             else
             {
@@ -80,14 +83,15 @@ namespace App.About
         /// <summary>
         /// 圧縮書庫を作成・展開する
         /// </summary>
-        /// <param name="args">書庫データ</param>
+        /// <param name="args">書庫データと入力(パス、書庫名、パスワード)</param>
         private void SaveInThread(object args)
         {
             try
             {
                 // This local hides the field, so the worker keeps the manager it was started with
                 // even if the field changes.
-                ArchiveManager esaencrypt = (ArchiveManager)args;
+                ArchiveManager esaencrypt = (ArchiveManager)((object[])args)[0];
+                string[] inputs = (string[])((object[])args)[1];
 
                 // Running is set from the worker, once it is actually executing, through the same
                 // callback used for progress.
@@ -96,13 +100,11 @@ namespace App.About
                 // 圧縮
                 if (PasswordOK)
                 {
-                    // The text boxes are read from this worker thread; they are disabled while
-                    // Running, so their values do not change.
-                    esaencrypt.SaveArchive(TextBox_ArTargetPath.Text, TextBox_ArArchiveName.Text, TextBox_ArPassword1.Text);
+                    esaencrypt.SaveArchive(inputs[0], inputs[1], inputs[2]);
                 }
                 else
                 {
-                    esaencrypt.ExtractArchive(TextBox_ExTargetPath.Text, TextBox_ExArchiveName.Text, TextBox_ExPassword.Text);
+                    esaencrypt.ExtractArchive(inputs[0], inputs[1], inputs[2]);
                 }
 
                 ESAFormSub(MessageKind.ShowMessageToInfoBox, "正常に終了しました。");

@@ -131,7 +131,7 @@ namespace App.About
                 ArchiveManager.loggingEnabled = true;
                 // The writer opens in append mode, with the start time in the file name. It stays
                 // open until the form closes while idle.
-                ArchiveManager.LogWriter = new StreamWriter(Path.Combine(Environment.CurrentDirectory, "ESA" + DateTime.Now.ToString("yyyyMMddhhmmss") + ".txt"), true);
+                ArchiveManager.LogWriter = new StreamWriter(Path.Combine(Environment.CurrentDirectory, "ESA" + DateTime.Now.ToString("yyyyMMddHHmmss") + ".txt"), true);
                 ArchiveManager.WriteLog("---");
                 ArchiveManager.WriteLog("ESA Started");
             }
