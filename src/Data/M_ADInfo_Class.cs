@@ -1496,7 +1496,7 @@ namespace App.Data {
                 return sequenceNo;	
             }catch(Exception ex){
                 RollbackTransaction(ConnectionSlot.UserKeyDb);
-                throw ex;
+                throw;
             }
         }
     }

@@ -189,7 +189,7 @@ namespace App.Data
             }
             catch ( Exception Exception )
             {
-                throw Exception;
+                throw;
             }
         }
 
