@@ -46,9 +46,9 @@ namespace Tests
                 Assert.Equal(File.ReadAllBytes(file), File.ReadAllBytes(copy));
             }
             Assert.Contains(reports, r => r.Key == MessageKind.ShowMessageInfo && (string)r.Value == "sub/big.bin");
-            Assert.All(reports.FindAll(r => r.Key == MessageKind.ShowArBar || r.Key == MessageKind.ShowExBar),
+            Assert.All(reports.FindAll(r => r.Key == MessageKind.ShowFileBar || r.Key == MessageKind.ShowTotalBar),
                 r => Assert.InRange((int)r.Value, 0, 100));
-            Assert.Equal(100, (int)reports.FindLast(r => r.Key == MessageKind.ShowExBar).Value);
+            Assert.Equal(100, (int)reports.FindLast(r => r.Key == MessageKind.ShowTotalBar).Value);
         }
 
         [Fact]
@@ -85,7 +85,7 @@ namespace Tests
             new ArchiveManager((kind, value) => { }).SaveArchive(source, archive, "secret");
             string target = Path.Combine(root, "out");
             Directory.CreateDirectory(target);
-            manager = new ArchiveManager((kind, value) => { if (kind == MessageKind.ShowArBar && (int)value > 0 && (int)value < 100) manager.Cancel(); });
+            manager = new ArchiveManager((kind, value) => { if (kind == MessageKind.ShowFileBar && (int)value > 0 && (int)value < 100) manager.Cancel(); });
             Assert.Throws<CancelledException>(() => manager.ExtractArchive(target, archive, "secret"));
             Assert.Empty(Directory.GetFiles(target, "*.tmp", SearchOption.AllDirectories));
         }

@@ -16,7 +16,7 @@ namespace Tests
             {
                 about.Show();
                 Assert.Equal("製品名".PadRight(8) + "Extended Secure Archiver", about.Controls.Find("ProductLabel", true)[0].Text);
-                Assert.Equal("会社名".PadRight(8) + "BelvoNex", about.Controls.Find("CampanyLabel", true)[0].Text);
+                Assert.Equal("会社名".PadRight(8) + "BelvoNex", about.Controls.Find("CompanyLabel", true)[0].Text);
                 Assert.Equal("バージョン".PadRight(8) + "1.0.0", about.Controls.Find("VersionLabel", true)[0].Text);
                 Assert.Equal("Copyright (C) BelvoNex", about.Controls.Find("CopyRightLabel", true)[0].Text);
                 about.Close();

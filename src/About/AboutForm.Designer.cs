@@ -10,7 +10,7 @@ namespace App.About
         private System.Windows.Forms.Button OKButton;
         private System.Windows.Forms.Label ProductLabel;
         private System.Windows.Forms.Label VersionLabel;
-        private System.Windows.Forms.Label CampanyLabel;
+        private System.Windows.Forms.Label CompanyLabel;
         private System.Windows.Forms.Label CopyRightLabel;
         private System.Windows.Forms.PictureBox pictureBox2;
         private System.Windows.Forms.PictureBox pictureBox1;
@@ -42,7 +42,7 @@ namespace App.About
 			this.OKButton = new System.Windows.Forms.Button();
 			this.ProductLabel = new System.Windows.Forms.Label();
 			this.VersionLabel = new System.Windows.Forms.Label();
-			this.CampanyLabel = new System.Windows.Forms.Label();
+			this.CompanyLabel = new System.Windows.Forms.Label();
 			this.CopyRightLabel = new System.Windows.Forms.Label();
 			this.pictureBox2 = new System.Windows.Forms.PictureBox();
 			this.pictureBox1 = new System.Windows.Forms.PictureBox();
@@ -86,15 +86,15 @@ namespace App.About
 			this.VersionLabel.TabIndex = 3;
 			this.VersionLabel.Text = "VersionLabel";
 			// 
-			// CampanyLabel
+			// CompanyLabel
 			// 
-			this.CampanyLabel.AutoSize = true;
-			this.CampanyLabel.Font = new System.Drawing.Font("MS UI Gothic", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(128)));
-			this.CampanyLabel.Location = new System.Drawing.Point(22, 144);
-			this.CampanyLabel.Name = "CampanyLabel";
-			this.CampanyLabel.Size = new System.Drawing.Size(79, 12);
-			this.CampanyLabel.TabIndex = 4;
-			this.CampanyLabel.Text = "CampanyLabel";
+			this.CompanyLabel.AutoSize = true;
+			this.CompanyLabel.Font = new System.Drawing.Font("MS UI Gothic", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(128)));
+			this.CompanyLabel.Location = new System.Drawing.Point(22, 144);
+			this.CompanyLabel.Name = "CompanyLabel";
+			this.CompanyLabel.Size = new System.Drawing.Size(79, 12);
+			this.CompanyLabel.TabIndex = 4;
+			this.CompanyLabel.Text = "CompanyLabel";
 			// 
 			// CopyRightLabel
 			// 
@@ -157,7 +157,7 @@ namespace App.About
 			this.Controls.Add(this.InfLabel);
 			this.Controls.Add(this.URLLabel);
 			this.Controls.Add(this.CopyRightLabel);
-			this.Controls.Add(this.CampanyLabel);
+			this.Controls.Add(this.CompanyLabel);
 			this.Controls.Add(this.VersionLabel);
 			this.Controls.Add(this.ProductLabel);
 			this.Controls.Add(this.OKButton);
@@ -170,7 +170,7 @@ namespace App.About
 			this.ShowInTaskbar = false;
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
 			this.Text = "Form1";
-			this.Load += new System.EventHandler(this.Splashscreen_Load);
+			this.Load += new System.EventHandler(this.AboutForm_Load);
 			((System.ComponentModel.ISupportInitialize)(this.pictureBox2)).EndInit();
 			((System.ComponentModel.ISupportInitialize)(this.pictureBox1)).EndInit();
 			this.ResumeLayout(false);

@@ -45,7 +45,7 @@ namespace App.About
             this.Button_Save = new System.Windows.Forms.Button();
             this.Button_ArSelectArchive = new System.Windows.Forms.Button();
             this.TextBox_ArArchiveName = new System.Windows.Forms.TextBox();
-            this.Label_ArTargerPath = new System.Windows.Forms.Label();
+            this.Label_ArTargetPath = new System.Windows.Forms.Label();
             this.Button_ArSelectTarget = new System.Windows.Forms.Button();
             this.TextBox_ArTargetPath = new System.Windows.Forms.TextBox();
             this.TabPage_Extract = new System.Windows.Forms.TabPage();
@@ -182,7 +182,7 @@ namespace App.About
             this.TabPage_Archive.Controls.Add(this.Button_Save);
             this.TabPage_Archive.Controls.Add(this.Button_ArSelectArchive);
             this.TabPage_Archive.Controls.Add(this.TextBox_ArArchiveName);
-            this.TabPage_Archive.Controls.Add(this.Label_ArTargerPath);
+            this.TabPage_Archive.Controls.Add(this.Label_ArTargetPath);
             this.TabPage_Archive.Controls.Add(this.Button_ArSelectTarget);
             this.TabPage_Archive.Controls.Add(this.TextBox_ArTargetPath);
             this.TabPage_Archive.Location = new System.Drawing.Point(4, 22);
@@ -253,7 +253,7 @@ namespace App.About
             this.Button_Save.TabIndex = 6;
             this.Button_Save.Text = "Save";
             this.Button_Save.UseVisualStyleBackColor = true;
-            this.Button_Save.Click += new System.EventHandler(this.TextBox_ArPassword2_TextChanged);
+            this.Button_Save.Click += new System.EventHandler(this.Button_Save_Click);
             // 
             // Button_ArSelectArchive
             // 
@@ -272,14 +272,14 @@ namespace App.About
             this.TextBox_ArArchiveName.Size = new System.Drawing.Size(428, 19);
             this.TextBox_ArArchiveName.TabIndex = 2;
             // 
-            // Label_ArTargerPath
+            // Label_ArTargetPath
             // 
-            this.Label_ArTargerPath.AutoSize = true;
-            this.Label_ArTargerPath.Location = new System.Drawing.Point(6, 3);
-            this.Label_ArTargerPath.Name = "ArTargerPathLabel";
-            this.Label_ArTargerPath.Size = new System.Drawing.Size(74, 12);
-            this.Label_ArTargerPath.TabIndex = 4;
-            this.Label_ArTargerPath.Text = "圧縮フォルダー";
+            this.Label_ArTargetPath.AutoSize = true;
+            this.Label_ArTargetPath.Location = new System.Drawing.Point(6, 3);
+            this.Label_ArTargetPath.Name = "ArTargetPathLabel";
+            this.Label_ArTargetPath.Size = new System.Drawing.Size(74, 12);
+            this.Label_ArTargetPath.TabIndex = 4;
+            this.Label_ArTargetPath.Text = "圧縮フォルダー";
             // 
             // Button_ArSelectTarget
             // 
@@ -288,7 +288,7 @@ namespace App.About
             this.Button_ArSelectTarget.Size = new System.Drawing.Size(31, 23);
             this.Button_ArSelectTarget.TabIndex = 1;
             this.Button_ArSelectTarget.Text = "...";
-            this.Button_ArSelectTarget.Click += new System.EventHandler(this.button1_Click);
+            this.Button_ArSelectTarget.Click += new System.EventHandler(this.Button_ArSelectTarget_Click);
             // 
             // TextBox_ArTargetPath
             // 
@@ -341,7 +341,7 @@ namespace App.About
             this.Button_Extract.TabIndex = 5;
             this.Button_Extract.Text = "Extract";
             this.Button_Extract.UseVisualStyleBackColor = true;
-            this.Button_Extract.Click += new System.EventHandler(this.Button_ExtractinExit_Click);
+            this.Button_Extract.Click += new System.EventHandler(this.Button_Extract_Click);
             // 
             // Button_ExSelectTarget
             // 
@@ -442,7 +442,7 @@ namespace App.About
             this.Name = "ESAForm";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "Extended Secure Archiver";
-            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.Form1_Closing);
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.ESAForm_Closing);
             this.Load += new System.EventHandler(this.ESAForm_Load);
             this.MenuStrip_Main.ResumeLayout(false);
             this.MenuStrip_Main.PerformLayout();

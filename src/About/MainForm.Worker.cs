@@ -15,17 +15,17 @@ namespace App.About
         /// true means archive and false means extract. It is set at each start and read by the
         /// worker and by the progress updates to choose fields and bars.
         /// </summary>
-        bool PasswordOK;
+        bool IsArchiving;
         /// <summary>
         /// 圧縮して保存・解凍、実行中ならキャンセル
         /// </summary>
-        /// <param name="IsSaveInThread">圧縮スレッド:true/解凍スレッド:false</param>
-        private void Action(bool IsSaveInThread)
+        /// <param name="IsArchive">圧縮スレッド:true/解凍スレッド:false</param>
+        private void Action(bool IsArchive)
         {
             // The same button both starts and cancels, and the form state alone decides which.
             if (currentState == FormState.Idle)
             {
-                StartAction(IsSaveInThread);
+                StartAction(IsArchive);
                 return;
             }
             Cancel();
@@ -34,12 +34,12 @@ namespace App.About
         /// <summary>
         /// 圧縮して保存・解凍
         /// </summary>
-        /// <param name="IsSaveInThread">圧縮スレッド:true/解凍スレッド:false</param>
-        private void StartAction(bool IsSaveInThread)
+        /// <param name="IsArchive">圧縮スレッド:true/解凍スレッド:false</param>
+        private void StartAction(bool IsArchive)
         {
             // This is set before the worker starts, so the worker and UpdateView agree on the
             // direction for the whole run.
-            PasswordOK = IsSaveInThread;
+            IsArchiving = IsArchive;
             infoBox.Text = "";
 
             // Locked is applied before validation, so a second click during validation cannot
@@ -48,18 +48,18 @@ namespace App.About
             // A new manager is made for every run, and Cancel acts on the most recent one.
             esaencrypt = new ArchiveManager(new ProgressCallback(ESAFormSub));
             string ErrorMsg = "";
-            bool IsPatheCheckOK = false;
+            bool IsPathCheckOK = false;
             // 入力はフォームのスレッドで読み、ワーカースレッドへ渡す
             string[] inputs;
-            if (PasswordOK) inputs = new string[] { TextBox_ArTargetPath.Text, TextBox_ArArchiveName.Text, TextBox_ArPassword1.Text };
+            if (IsArchiving) inputs = new string[] { TextBox_ArTargetPath.Text, TextBox_ArArchiveName.Text, TextBox_ArPassword1.Text };
             else inputs = new string[] { TextBox_ExTargetPath.Text, TextBox_ExArchiveName.Text, TextBox_ExPassword.Text };
-            IsPatheCheckOK = esaencrypt.ValidateInput(inputs[0], inputs[1], inputs[2], ref ErrorMsg);
+            IsPathCheckOK = esaencrypt.ValidateInput(inputs[0], inputs[1], inputs[2], ref ErrorMsg);
             
             // The worker starts only after the inputs pass validation; otherwise the error is
             // shown and the form goes back to Idle.
-            if (IsPatheCheckOK)
+            if (IsPathCheckOK)
             {
-                workerThread = new Thread(new ParameterizedThreadStart(SaveInThread));
+                workerThread = new Thread(new ParameterizedThreadStart(RunInThread));
                 // As a background thread, the worker does not keep the process alive once the
                 // window has closed.
                 workerThread.IsBackground = true;
@@ -84,7 +84,7 @@ namespace App.About
         /// 圧縮書庫を作成・展開する
         /// </summary>
         /// <param name="args">書庫データと入力(パス、書庫名、パスワード)</param>
-        private void SaveInThread(object args)
+        private void RunInThread(object args)
         {
             try
             {
@@ -98,7 +98,7 @@ namespace App.About
                 ESAFormSub(MessageKind.ShowActionView, (object)FormState.Running);
 
                 // 圧縮
-                if (PasswordOK)
+                if (IsArchiving)
                 {
                     esaencrypt.SaveArchive(inputs[0], inputs[1], inputs[2]);
                 }
@@ -176,13 +176,13 @@ namespace App.About
                         SetActionView(FormState.Idle);
                         break;
                     }
-                case MessageKind.ShowArBar:                    //ファイル単位プログレスバー表示
+                case MessageKind.ShowFileBar:                    //ファイル単位プログレスバー表示
                     {
                         int Value = (int)args;
 
-                        // PasswordOK picks the tab, so the bars of the tab not in use are never
+                        // IsArchiving picks the tab, so the bars of the tab not in use are never
                         // changed during a run.
-                        if (PasswordOK)
+                        if (IsArchiving)
                         {
                             // ProgressBar.Value must lie between Minimum and Maximum, 0 to 100 by
                             // default, or it throws.
@@ -194,11 +194,11 @@ namespace App.About
                         }
                         break;
                     }
-                case MessageKind.ShowExBar:                    //合計プログレスバー表示
+                case MessageKind.ShowTotalBar:                    //合計プログレスバー表示
                     {
                         int Value = (int)args;
 
-                        if (PasswordOK)
+                        if (IsArchiving)
                         {
                             archiveTotalProgress.Value = Value;
                         }

@@ -73,7 +73,7 @@ namespace App.About
         private Button Button_Save;
         private Button Button_ArSelectArchive;
         private TextBox TextBox_ArArchiveName;
-        private Label Label_ArTargerPath;
+        private Label Label_ArTargetPath;
         private Button Button_ArSelectTarget;
         private TextBox TextBox_ArTargetPath;
         // 展開タブ
@@ -220,7 +220,7 @@ namespace App.About
         }
         #region Event
         // 圧縮対象フォルダーを選択
-        private void button1_Click(object sender, EventArgs e)
+        private void Button_ArSelectTarget_Click(object sender, EventArgs e)
         {
             FolderBrowserDialog dialog = new FolderBrowserDialog();
 
@@ -273,11 +273,10 @@ namespace App.About
         }
 
         //Saveボタン押下
-        private void TextBox_ArPassword2_TextChanged(object sender, EventArgs e)
+        private void Button_Save_Click(object sender, EventArgs e)
         {
-            // This handler is wired to the Save button's Click, not to a text change. It starts or
-            // cancels only when both password boxes hold the same text; two empty boxes also count
-            // as a match.
+            // It starts or cancels only when both password boxes hold the same text; two empty
+            // boxes also count as a match.
             if (TextBox_ArPassword1.Text == TextBox_ArPassword2.Text)
             {
                 if (ArchiveManager.loggingEnabled) ArchiveManager.WriteLog("Click SaveButton");
@@ -342,7 +341,7 @@ namespace App.About
             dialog.Dispose();
         }
 
-        private void Button_ExtractinExit_Click(object sender, EventArgs e)
+        private void Button_Extract_Click(object sender, EventArgs e)
         {
             if (ArchiveManager.loggingEnabled) ArchiveManager.WriteLog("Click ExtractButton");
             // Extraction needs only one password box, so there is no match check before Action.
@@ -355,7 +354,7 @@ namespace App.About
             SetActionView(FormState.Idle);
         }
 
-        private void Form1_Closing(object sender, FormClosingEventArgs e)
+        private void ESAForm_Closing(object sender, FormClosingEventArgs e)
         {
             // 実行中でなければ終了
             if (this.IsIdle)
@@ -396,11 +395,11 @@ namespace App.About
         private void バージョン情報ToolStripMenuItem_Click(object sender, EventArgs e)
         {
             // ダイアログの作成
-            AboutForm Version = new AboutForm();
+            AboutForm aboutForm = new AboutForm();
             // The dialog is modal, and it is disposed once it closes because ShowDialog does not
             // dispose it.
-            Version.ShowDialog();
-            Version.Dispose();
+            aboutForm.ShowDialog();
+            aboutForm.Dispose();
         }
 
         private void マニュアルToolStripMenuItem_Click(object sender, EventArgs e)

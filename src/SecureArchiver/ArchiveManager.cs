@@ -258,14 +258,14 @@ namespace SecureArchiver
                 case ZipProgressEventType.Saving_BeforeWriteEntry:
                     if (loggingEnabled) WriteLog("Save " + e.CurrentEntry.FileName);
                     callback(MessageKind.ShowMessageInfo, e.CurrentEntry.FileName);
-                    callback(MessageKind.ShowArBar, 0);
+                    callback(MessageKind.ShowFileBar, 0);
                     break;
                 case ZipProgressEventType.Saving_EntryBytesRead:
-                    callback(MessageKind.ShowArBar, Percent(e.BytesTransferred, e.TotalBytesToTransfer));
+                    callback(MessageKind.ShowFileBar, Percent(e.BytesTransferred, e.TotalBytesToTransfer));
                     break;
                 case ZipProgressEventType.Saving_AfterWriteEntry:
-                    callback(MessageKind.ShowArBar, 100);
-                    callback(MessageKind.ShowExBar, Percent(e.EntriesSaved, e.EntriesTotal));
+                    callback(MessageKind.ShowFileBar, 100);
+                    callback(MessageKind.ShowTotalBar, Percent(e.EntriesSaved, e.EntriesTotal));
                     break;
             }
         }
@@ -285,14 +285,14 @@ namespace SecureArchiver
                 case ZipProgressEventType.Extracting_BeforeExtractEntry:
                     if (loggingEnabled) WriteLog("Extract " + e.CurrentEntry.FileName);
                     callback(MessageKind.ShowMessageInfo, e.CurrentEntry.FileName);
-                    callback(MessageKind.ShowArBar, 0);
+                    callback(MessageKind.ShowFileBar, 0);
                     break;
                 case ZipProgressEventType.Extracting_EntryBytesWritten:
-                    callback(MessageKind.ShowArBar, Percent(e.BytesTransferred, e.TotalBytesToTransfer));
+                    callback(MessageKind.ShowFileBar, Percent(e.BytesTransferred, e.TotalBytesToTransfer));
                     break;
                 case ZipProgressEventType.Extracting_AfterExtractEntry:
-                    callback(MessageKind.ShowArBar, 100);
-                    callback(MessageKind.ShowExBar, Percent(e.EntriesExtracted, e.EntriesTotal));
+                    callback(MessageKind.ShowFileBar, 100);
+                    callback(MessageKind.ShowTotalBar, Percent(e.EntriesExtracted, e.EntriesTotal));
                     break;
             }
         }

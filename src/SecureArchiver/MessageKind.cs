@@ -30,11 +30,11 @@ namespace SecureArchiver
         /// <summary>
         /// ファイル単位の進捗(引数:int 0～100)
         /// </summary>
-        ShowArBar = 10,
+        ShowFileBar = 10,
         /// <summary>
         /// 合計の進捗(引数:int 0～100)
         /// </summary>
-        ShowExBar = 11,
+        ShowTotalBar = 11,
         /// <summary>
         /// 情報ボックスへの表示(引数:string)
         /// </summary>
