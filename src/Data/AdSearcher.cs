@@ -278,7 +278,7 @@ namespace App.Data
                 case AccountTypeGroup: return "Group";
                 case AccountTypeAlias: return "Alias";
                 case AccountTypeNonSecurityAlias: return "Non Security Alias";
-                case 0: return "Domain";
+                case AccountTypeDomain: return "Domain";
                 case AccountTypeAppBasicGroup: return "App Basic Group";
                 case AccountTypeAppQueryGroup: return "App Query Group";
             }

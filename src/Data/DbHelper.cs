@@ -487,8 +487,7 @@ namespace App.Data
 
 
                 // データアダプタ、コマンドビルダは公用しているので新たに作成
-                SqlDataAdapter da = new SqlDataAdapter();
-                da = session.Adapters[session.TableName];
+                SqlDataAdapter da = session.Adapters[session.TableName];
 
 
                 foreach ( DataRow dr in dt.Rows )
@@ -549,9 +548,7 @@ namespace App.Data
                 rb = da.Update( session.CachedData, session.TableName );
 
 
-                DataSet ds = new DataSet();
-
-                ds = session.CachedData;
+                DataSet ds = session.CachedData;
                 foreach ( DataRow dr in ds.Tables[session.TableName].Rows )
                 {
                     if ( dr.HasErrors )

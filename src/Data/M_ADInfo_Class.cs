@@ -881,13 +881,10 @@ namespace App.Data {
                 int nameLength = entryAssembly.ManifestModule.Name.Length + "\\".Length;
                 executableDirectory = entryAssembly.Location.Substring(0, (entryAssembly.Location.Length - nameLength));
             }
-            return executableDirectory.ToString();
+            return executableDirectory;
         }
         private static string baseDirectory = null;//アプリケーションの絶対パス
-        /// <summary>
-        /// Held as object and cached on first call; ToString returns the stored string.
-        /// </summary>
-        private static object executableDirectory = null;
+        private static string executableDirectory = null;//実行ファイルのディレクトリ
 
         public static string GetApplicationName() {
             return applicationName;
@@ -1402,9 +1399,7 @@ namespace App.Data {
             // Days keeps whole days only, so a gap of 1 day 20 hours counts as 1. A date earlier
             // than the first one gives negative days and compounds that flow instead of
             // discounting it.
-            int dayCount = span.Days;
-            double days = Convert.ToDouble(dayCount.ToString());
-            return days;
+            return span.Days;
         }
     }
 }

@@ -319,8 +319,8 @@ namespace App.Data
         public void ExecuteNonQuery( int int_SEQNo )
         {
             // The affected-row count is not returned to callers of this overload.
-            int int_Affect = DefaultValues.InitialAffect;
-            this.Fetch( ConnectionSlot.BySeqNo, QueryKind.NonQuery, int_SEQNo, null, null, null, null, null, ref int_Affect );
+            int int_ReturnValue = DefaultValues.InitialAffect;
+            this.Fetch( ConnectionSlot.BySeqNo, QueryKind.NonQuery, int_SEQNo, null, null, null, null, null, ref int_ReturnValue );
         }
 
 
@@ -328,39 +328,39 @@ namespace App.Data
 
         public DataTable FetchTable( int int_SEQNo )
         {
-            int int_Affect = DefaultValues.InitialAffect;
-            return this.Fetch( ConnectionSlot.BySeqNo, QueryKind.Fill, int_SEQNo, null, null, null, null, null, ref int_Affect );
+            int int_ReturnValue = DefaultValues.InitialAffect;
+            return this.Fetch( ConnectionSlot.BySeqNo, QueryKind.Fill, int_SEQNo, null, null, null, null, null, ref int_ReturnValue );
         }
 
         public DataTable FetchTable( ConnectionSlot connectionSlot, string sql, string tableName )
         {
-            int int_Affect = DefaultValues.InitialAffect;
-            return this.Fetch( connectionSlot, QueryKind.Fill, ProgramCodes.Unlimited, sql, tableName, null, null, null, ref int_Affect );
+            int int_ReturnValue = DefaultValues.InitialAffect;
+            return this.Fetch( connectionSlot, QueryKind.Fill, ProgramCodes.Unlimited, sql, tableName, null, null, null, ref int_ReturnValue );
         }
 
         public DataTable FetchTable( int int_SEQNo, string[ ] string_Params )
         {
-            int int_Affect = DefaultValues.InitialAffect;
-            return this.Fetch( ConnectionSlot.BySeqNo, QueryKind.Fill, int_SEQNo, null, null, string_Params, null, null, ref int_Affect );
+            int int_ReturnValue = DefaultValues.InitialAffect;
+            return this.Fetch( ConnectionSlot.BySeqNo, QueryKind.Fill, int_SEQNo, null, null, string_Params, null, null, ref int_ReturnValue );
         }
 
 
-        public void ExecuteWithOutput( int int_SEQNo, ref int int_Affect )
+        public void ExecuteWithOutput( int int_SEQNo, ref int int_ReturnValue )
         {
-            this.Fetch( ConnectionSlot.BySeqNo, QueryKind.WithOutput, int_SEQNo, null, null, null, null, null, ref int_Affect );
+            this.Fetch( ConnectionSlot.BySeqNo, QueryKind.WithOutput, int_SEQNo, null, null, null, null, null, ref int_ReturnValue );
         }
 
-        public void ExecuteWithOutput( int int_SEQNo, string[ ] string_Params, string[] string_ParamValues, SqlDbType[] SqlDbType, ref int int_Affect )
+        public void ExecuteWithOutput( int int_SEQNo, string[ ] string_Params, string[] string_ParamNames, SqlDbType[] SqlDbType, ref int int_ReturnValue )
         {
-            this.Fetch( ConnectionSlot.BySeqNo, QueryKind.WithOutput, int_SEQNo, null, null, string_Params, string_ParamValues, SqlDbType, ref int_Affect );
+            this.Fetch( ConnectionSlot.BySeqNo, QueryKind.WithOutput, int_SEQNo, null, null, string_Params, string_ParamNames, SqlDbType, ref int_ReturnValue );
         }
 
 
-        private DataTable Fetch( ConnectionSlot connectionSlot, QueryKind int_Type, int int_SEQNo, string string_SQL, string string_TableName, string[ ] string_Params, string[] string_ParamValues, SqlDbType[] SqlDbType, ref int int_Affect )
+        private DataTable Fetch( ConnectionSlot connectionSlot, QueryKind queryKind, int int_SEQNo, string string_SQL, string string_TableName, string[ ] string_Params, string[] string_ParamNames, SqlDbType[] SqlDbType, ref int int_ReturnValue )
         {
             DbSession session = this.ResolveSession( connectionSlot, int_SEQNo, string_SQL, string_TableName );
 
-            return DbHelper.FillDataTable( session, int_Type, string_Params, string_ParamValues, SqlDbType, ref int_Affect );
+            return DbHelper.FillDataTable( session, queryKind, string_Params, string_ParamNames, SqlDbType, ref int_ReturnValue );
         }
 
 
@@ -375,39 +375,39 @@ namespace App.Data
 
         public int ExecuteScalar( int int_SEQNo )
         {
-            int int_Affect = DefaultValues.InitialAffect;
-            return this.Execute( ConnectionSlot.BySeqNo, ExecKind.Scalar, int_SEQNo, null, null, null, null, ref int_Affect );
+            int int_ReturnValue = DefaultValues.InitialAffect;
+            return this.Execute( ConnectionSlot.BySeqNo, ExecKind.Scalar, int_SEQNo, null, null, null, null, ref int_ReturnValue );
         }
 
         public int ExecuteScalar( ConnectionSlot connectionSlot, string sql )
         {
-            int int_Affect = DefaultValues.InitialAffect;
-            return this.Execute( connectionSlot, ExecKind.Scalar, ProgramCodes.Unlimited, sql, null, null, null, ref int_Affect );
+            int int_ReturnValue = DefaultValues.InitialAffect;
+            return this.Execute( connectionSlot, ExecKind.Scalar, ProgramCodes.Unlimited, sql, null, null, null, ref int_ReturnValue );
         }
 
         public int ExecuteScalar( int int_SEQNo, string[ ] string_Params )
         {
-            int int_Affect = DefaultValues.InitialAffect;
-            return this.Execute( ConnectionSlot.BySeqNo, ExecKind.Scalar, int_SEQNo, null, string_Params, null, null, ref int_Affect );
+            int int_ReturnValue = DefaultValues.InitialAffect;
+            return this.Execute( ConnectionSlot.BySeqNo, ExecKind.Scalar, int_SEQNo, null, string_Params, null, null, ref int_ReturnValue );
         }
 
 
-        public int ExecuteScalarWithOutput( int int_SEQNo, ref int int_Affect )
+        public int ExecuteScalarWithOutput( int int_SEQNo, ref int int_ReturnValue )
         {
-            return this.Execute( ConnectionSlot.BySeqNo, ExecKind.ScalarWithOutput, int_SEQNo, null, null, null, null, ref int_Affect );
+            return this.Execute( ConnectionSlot.BySeqNo, ExecKind.ScalarWithOutput, int_SEQNo, null, null, null, null, ref int_ReturnValue );
         }
 
-        public int ExecuteScalarWithOutput( int int_SEQNo, string[ ] string_Params, string[] string_ParamValues, SqlDbType[] SqlDbType, ref int int_Affect )
+        public int ExecuteScalarWithOutput( int int_SEQNo, string[ ] string_Params, string[] string_ParamNames, SqlDbType[] SqlDbType, ref int int_ReturnValue )
         {
-            return this.Execute( ConnectionSlot.BySeqNo, ExecKind.ScalarWithOutput, int_SEQNo, null, string_Params, string_ParamValues, SqlDbType, ref int_Affect );
+            return this.Execute( ConnectionSlot.BySeqNo, ExecKind.ScalarWithOutput, int_SEQNo, null, string_Params, string_ParamNames, SqlDbType, ref int_ReturnValue );
         }
 
 
-        private int Execute( ConnectionSlot connectionSlot, ExecKind int_Type, int int_SEQNo, string string_SQL, string[ ] string_Params, string[] string_ParamValues, SqlDbType[] SqlDbType, ref int int_Affect )
+        private int Execute( ConnectionSlot connectionSlot, ExecKind execKind, int int_SEQNo, string string_SQL, string[ ] string_Params, string[] string_ParamNames, SqlDbType[] SqlDbType, ref int int_ReturnValue )
         {
             DbSession session = this.ResolveSession( connectionSlot, int_SEQNo, string_SQL, null );
 
-            return DbHelper.ExecuteNonQuery( session, int_Type, string_Params, string_ParamValues, SqlDbType, ref int_Affect );
+            return DbHelper.ExecuteNonQuery( session, execKind, string_Params, string_ParamNames, SqlDbType, ref int_ReturnValue );
         }
 
 
@@ -440,15 +440,15 @@ namespace App.Data
         }
 
 
-        public void UpdateRow( int int_SEQNo, int int_YearDate )
+        public void UpdateRow( int int_SEQNo, int int_RowIndex )
         {
-            DbHelper.DeleteRow( this.GetEntryBySeqNo( int_SEQNo ), int_SEQNo, int_YearDate );
+            DbHelper.DeleteRow( this.GetEntryBySeqNo( int_SEQNo ), int_SEQNo, int_RowIndex );
         }
 
 
-        public DataRow FindRow( int int_SEQNo, int int_YearDate )
+        public DataRow FindRow( int int_SEQNo, int int_RowIndex )
         {
-            return DbHelper.InsertNewRow( this.GetEntryBySeqNo( int_SEQNo ), int_YearDate );
+            return DbHelper.InsertNewRow( this.GetEntryBySeqNo( int_SEQNo ), int_RowIndex );
         }
 
 
@@ -487,14 +487,14 @@ namespace App.Data
         public void LogConnectionStrings( ConnectionSlot connectionSlot )
         {
 
-            // Expects at least three connection infos; indexes 0 to 2 are read without a length
-            // check.
+            // Expects at least three connection infos; the SystemDb, UserDb and ApplicationDb slots
+            // are read without a length check.
             this.LogEvent( connectionSlot, LogKind._102_Information1, LogCategory._2001_ConnectionString
-                , LogDetail.None, "Connection String; EAPDB_System; " + connectionInfos[ 0 ].ConnectionString, null );
+                , LogDetail.None, "Connection String; EAPDB_System; " + connectionInfos[ (int) ConnectionSlot.SystemDb ].ConnectionString, null );
             this.LogEvent( connectionSlot, LogKind._102_Information1, LogCategory._2001_ConnectionString
-                , LogDetail.None, "Connection String; EAPDB_User;   " + connectionInfos[ 1 ].ConnectionString, null );
+                , LogDetail.None, "Connection String; EAPDB_User;   " + connectionInfos[ (int) ConnectionSlot.UserDb ].ConnectionString, null );
             this.LogEvent( connectionSlot, LogKind._102_Information1, LogCategory._2001_ConnectionString
-                , LogDetail.None, "Connection String; EAPDB_Cadree; " + connectionInfos[ 2 ].ConnectionString, null );
+                , LogDetail.None, "Connection String; EAPDB_Cadree; " + connectionInfos[ (int) ConnectionSlot.ApplicationDb ].ConnectionString, null );
         }
         
 

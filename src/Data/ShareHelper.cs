@@ -211,19 +211,19 @@ namespace App.Data
 			else
 			{
 				//ﾄﾞﾗｲﾌﾞ文字ｺﾛﾝと見なして':'で区切る
-				string s=path.Substring(0,index+1);
+				string drive=path.Substring(0,index+1);
 				
 				// If GetUncPath returns "", the drive is treated as local and the drive letter, such as
 				// "X:", becomes the root.
-				string ss=NameResolver.GetUncPath(s);
+				string uncPath=NameResolver.GetUncPath(drive);
 
-				if(ss=="")
+				if(uncPath=="")
 				{
 					result.RootPath=path.Substring(0,index+1);//X:
 				}
 				else
 				{
-					result.RootPath=ss;
+					result.RootPath=uncPath;
 				}
 
 				// For "X:\dir" with index 1, anything past position 3 is appended, so FullPath
@@ -299,18 +299,18 @@ namespace App.Data
 			}
 			else
 			{
-				string s=path.Substring(0,index+1);
+				string drive=path.Substring(0,index+1);
 
-				string ss=NameResolver.GetUncPath(s);
+				string uncPath=NameResolver.GetUncPath(drive);
 
-				if(ss=="")
+				if(uncPath=="")
 				{
 					// Unmapped drive letters are taken to be on the local machine.
 					result.Key=AdSearcher.GetMachineInfo().Size;//like X:
 				}
 				else
 				{
-					result = ShareHelper.ExtractHost(ss);
+					result = ShareHelper.ExtractHost(uncPath);
 				}
 			}
 			return result;
@@ -538,7 +538,7 @@ namespace App.Data
 		/// <returns></returns>
 		public static ArrayList GetLocalGroupMembers(ComputerInfo computer,AccountInfo account)
 		{
-            ArrayList a1 = null;
+            ArrayList memberNames = null;
 			IntPtr ptiBuffer = System.IntPtr.Zero;
 			try
 			{
@@ -561,7 +561,7 @@ namespace App.Data
 					) == 0) {
 					if (pti > 0) {
 						members = new ShareHelper.GroupMemberInfo[pti];
-						a1 = new System.Collections.ArrayList();
+						memberNames = new System.Collections.ArrayList();
 						IntPtr RPTR = ptiBuffer;
 						for (int i = 0; i < pti; ++i) {
 							members[i] = (ShareHelper.GroupMemberInfo)Marshal.PtrToStructure(RPTR, typeof(ShareHelper.GroupMemberInfo));
@@ -571,7 +571,7 @@ namespace App.Data
 							RPTR = new IntPtr(RPTR.ToInt64() + Marshal.SizeOf(typeof(ShareHelper.GroupMemberInfo)));	// 受信配列位置更新
 							// Only the name is kept; the SID pointer lives in ptiBuffer and is
 							// invalid once the buffer is freed below.
-							a1.Add(members[i].MemberName);
+							memberNames.Add(members[i].MemberName);
 						}
 					}
 				}
@@ -586,7 +586,7 @@ namespace App.Data
 
             // Returns null, not an empty list, when the call fails or the group has no members;
             // callers must check for null.
-            return a1;
+            return memberNames;
         }
         public static void RunGroupMembersSample()
         {
@@ -606,7 +606,7 @@ namespace App.Data
 		/// <returns></returns>
 		public static ArrayList GetUserLocalGroups(ComputerInfo computer,AccountInfo account)
 		{
-            ArrayList a1 = null;
+            ArrayList groupNames = null;
 			IntPtr ptiBuffer = System.IntPtr.Zero;
 			try
 			{
@@ -634,7 +634,7 @@ namespace App.Data
 						ShareHelper.LocalGroupUserInfo[] gui = new ShareHelper.LocalGroupUserInfo[pti];
 
 						IntPtr RPTR = ptiBuffer;
-						a1 = new ArrayList();
+						groupNames = new ArrayList();
 
 						for (int i = 0; i < pti; ++i)
 						{
@@ -645,7 +645,7 @@ namespace App.Data
 							// Each group is prefixed with the queried computer name, for example
 							// "SRV01\Administrators", so entries can be told apart from domain
 							// groups.
-							a1.Add(computer.Key + @"\" + gui[i].GroupName);
+							groupNames.Add(computer.Key + @"\" + gui[i].GroupName);
 						}
 					}
 				}
@@ -659,7 +659,7 @@ namespace App.Data
 			}
 
             // Null on failure or when the user is in no local group.
-            return a1;
+            return groupNames;
         }
         public static void Reserved()
         {
@@ -674,11 +674,11 @@ namespace App.Data
             public string NetName;
             public uint ShareType;
             public string Remark;
-			public ShareInfo1(string s, uint typ,string rem)
+			public ShareInfo1(string netName, uint shareType,string remark)
 			{
-				this.NetName = s;
-				this.ShareType = typ;
-				this.Remark = rem;
+				this.NetName = netName;
+				this.ShareType = shareType;
+				this.Remark = remark;
 			}
 			public override string ToString()
 			{
@@ -704,11 +704,11 @@ namespace App.Data
 
 				// Invoke the NetShareEnum function.
 
-				System.Text.StringBuilder b = new System.Text.StringBuilder(computer.Key);
+				System.Text.StringBuilder serverName = new System.Text.StringBuilder(computer.Key);
 
-				// With 0xffffffff as the preferred length, the function allocates one buffer for
-				// all entries, so resumeHandle is passed once and never looped on.
-				int code = ShareHelper.NetShareEnum(b, 1, ref shareInfoPointer, 0xffffffff, ref cntRec, ref cntTotal, ref resumeHandle);
+				// With MaxPreferredLength as the preferred length, the function allocates one buffer
+				// for all entries, so resumeHandle is passed once and never looped on.
+				int code = ShareHelper.NetShareEnum(serverName, 1, ref shareInfoPointer, MaxPreferredLength, ref cntRec, ref cntTotal, ref resumeHandle);
 
 				if (code == 0)
 				{
@@ -717,13 +717,13 @@ namespace App.Data
 					System.IntPtr p = shareInfoPointer;
 					for (int i = 0; i < cntRec; i++)
 					{
-						ShareInfo1 wms = (ShareInfo1)Marshal.PtrToStructure(p, typeof(ShareInfo1));
+						ShareInfo1 share = (ShareInfo1)Marshal.PtrToStructure(p, typeof(ShareInfo1));
 
 						if (sis == null)
 						{
 							sis = new System.Collections.Generic.List<ShareInfo1>();
 						}
-						sis.Add(wms);
+						sis.Add(share);
 						// The pointer advances by the marshalled size of ShareInfo1, which is two
 						// string pointers and a uint: 12 bytes per entry in a 32-bit process, 24
 						// in a 64-bit one.
@@ -773,8 +773,7 @@ namespace App.Data
 		private static string GetShareErrorMessage(int code)
 		{
 
-			int i=code;
-			switch(i)
+			switch(code)
 			{
 				case ErrorAccessDenied:
 					return "The user does not have access to the requested information.";
@@ -855,12 +854,12 @@ namespace App.Data
 				if (status == 0)
 				{
 					//share に関する情報を取得
-					ShareHelper.ShareInfo502 lstSharInf2 = (ShareHelper.ShareInfo502)Marshal.PtrToStructure(ptiInfo, typeof(ShareHelper.ShareInfo502));
+					ShareHelper.ShareInfo502 shareInfo = (ShareHelper.ShareInfo502)Marshal.PtrToStructure(ptiInfo, typeof(ShareHelper.ShareInfo502));
 					try
 					{
 						// Any failure while reading the descriptor is swallowed and ends as a null
 						// result, the same as a failed NetShareGetInfo call.
-						return SecurityDescriptors.GetAccessEntries(lstSharInf2.SecurityDescriptor);
+						return SecurityDescriptors.GetAccessEntries(shareInfo.SecurityDescriptor);
 					}
 					catch
 					{
@@ -880,14 +879,14 @@ namespace App.Data
 			}
 
 		}
-		public static int GetShareInfo1(string s, string ss, ref ShareInfo1 info)
+		public static int GetShareInfo1(string serverName, string shareName, ref ShareInfo1 info)
 		{
 			IntPtr ptiInfo = System.IntPtr.Zero;
 			try
 			{
 				int status = ShareHelper.NetShareGetInfo(
-					s,
-					ss, 
+					serverName,
+					shareName, 
 					ShareHelper.ShareInfoLevel.Level1,
 					out ptiInfo);
 

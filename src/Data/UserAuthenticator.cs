@@ -8,9 +8,9 @@ namespace App.Data
 {
     public partial class UserAuthenticator : MacroCache
     {
-        public UserAuthenticator( string serverName, string databaseName, string loginUser, string loginPassword, string timeout, Hashtable settings, Hashtable connections )
+        public UserAuthenticator( string ipAddress, string sessionId, string userId, string browserId, string formCode, Hashtable settings, Hashtable session )
         {
-            Initialize( settings, connections, serverName, databaseName, loginUser, loginPassword, timeout );
+            Initialize( settings, session, ipAddress, sessionId, userId, browserId, formCode );
         }
 
 
@@ -21,29 +21,28 @@ namespace App.Data
             string SEQNo = "";
 
             //以下、渡されたユーザーIDからSEQNoを拾ってきて、そのSEQNoにログインパスワードを比較する
-            string UserID = userId;
-            UserID = TextHelper.EscapeSql( UserID );
-            DataTable dr = FetchTable( ConnectionSlot.LogServer, SqlQueries.UserQuery + UserID + "';", "DT_M_USER" );
+            string UserID = TextHelper.EscapeSql( userId );
+            DataTable UserTable = FetchTable( ConnectionSlot.LogServer, SqlQueries.UserQuery + UserID + "';", "DT_M_USER" );
 
             // 該当なしの場合
-            if ( dr.Rows.Count == LevelCodes.Zero )
+            if ( UserTable.Rows.Count == LevelCodes.Zero )
             {
                 message = "ユーザーID が存在しません。もう一度入力するか、システム管理者にユーザIDを確認してください。";
                 return false;
 
             }
-            else if ( dr.Rows.Count != LevelCodes.One )
+            else if ( UserTable.Rows.Count != LevelCodes.One )
             {
-                message = "ユーザーID が重複しています。システム管理者にユーザIDを確認してください。; Count=" + dr.Rows.Count;
+                message = "ユーザーID が重複しています。システム管理者にユーザIDを確認してください。; Count=" + UserTable.Rows.Count;
                 return false;
             }
 
             // ログインで使われるユーザ認証用パスワードを取得
-            string EncryptedPassword = PasswordHasher.Decrypt( dr.Rows[0]["Password"].ToString() );
+            string DecryptedPassword = PasswordHasher.Decrypt( UserTable.Rows[0]["Password"].ToString() );
 
 
             // パスワードが一致しない場合（パスワードが空文字であった場合も含む）
-            if ( password != EncryptedPassword )
+            if ( password != DecryptedPassword )
             {
                 message = "パスワードが一致しません。もう一度入力するか、システム管理者にパスワードをリセットしてもらってください。";
                 return false;
@@ -52,18 +51,18 @@ namespace App.Data
             // ここまできた場合は、M_User共通情報の認証処理は完了しているので、各アプリケーション個人の認証処理を行う。
 
             //基本ユーザ（無いことは無いはず）
-            SEQNo = dr.Rows[0]["SEQNo"].ToString();
+            SEQNo = UserTable.Rows[0]["SEQNo"].ToString();
 
             // M_User・M_UserGroupからユーザーグループ情報を取得する
-            DataTable dr2 = FetchTable( ConnectionSlot.LogServer, SqlQueries.UserGroupQuery + SEQNo + "';", "DT_M_UserGroup" );
-            if ( dr2.Rows.Count == LevelCodes.Zero )
+            DataTable UserGroupTable = FetchTable( ConnectionSlot.LogServer, SqlQueries.UserGroupQuery + SEQNo + "';", "DT_M_UserGroup" );
+            if ( UserGroupTable.Rows.Count == LevelCodes.Zero )
             {
                 message = "組織ID(M_UserGroup) が存在しません。もう一度入力するか、システム管理者にユーザIDを確認してください。";
                 return false;
             }
-            else if ( dr2.Rows.Count != LevelCodes.One )
+            else if ( UserGroupTable.Rows.Count != LevelCodes.One )
             {
-                message = "組織ID(M_UserGroup) が存在しません。もう一度入力するか、システム管理者にユーザIDを確認してください。; Count=" + dr2.Rows.Count;
+                message = "組織ID(M_UserGroup) が存在しません。もう一度入力するか、システム管理者にユーザIDを確認してください。; Count=" + UserGroupTable.Rows.Count;
                 return false;
             }
 
@@ -72,9 +71,9 @@ namespace App.Data
 
             // ユーザーID、ユーザー名、グループ・組織情報をセットする
             settingsTable["UserID"] = userId;
-            settingsTable["UserName"] = dr.Rows[0]["UserName"].ToString();
-            settingsTable["GroupSEQNo"] = dr2.Rows[0]["GroupSEQNo"].ToString();
-            settingsTable["OrganizationSEQNo"] = dr2.Rows[0]["OrganizationSEQNo"].ToString();
+            settingsTable["UserName"] = UserTable.Rows[0]["UserName"].ToString();
+            settingsTable["GroupSEQNo"] = UserGroupTable.Rows[0]["GroupSEQNo"].ToString();
+            settingsTable["OrganizationSEQNo"] = UserGroupTable.Rows[0]["OrganizationSEQNo"].ToString();
 
             return true;
         }
