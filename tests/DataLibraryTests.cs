@@ -11,7 +11,8 @@ using System.Threading;
 using App.Data;
 using Xunit;
 
-// Data library (App.Data): L1, L2, L4/L5 without a SQL Server, L10 and the rules beneath them.
+// Data library (App.Data): message catalogue, error log, login and connection setup without a SQL
+// Server, helpers, and the rules beneath them.
 // No SQL Server runs here: the settings file points at 127.0.0.1 on a closed port with a
 // 1-second connect timeout, so every connection fails fast.
 public class DataLibraryTests
@@ -67,7 +68,7 @@ public class DataLibraryTests
         }
     }
 
-    // ---- L1 message catalogue ----
+    // ---- message catalogue ----
 
     [Fact]
     public void MessageCatalogue_GivesMessagesAndLabelsInTheChosenLanguage()
@@ -120,7 +121,7 @@ public class DataLibraryTests
         Assert.Equal(expected, AccessHelper.ToAccessControlType(index));
     }
 
-    // ---- L2 error log file ----
+    // ---- error log file ----
 
     [Fact]
     public void ErrorLog_WritesLineToLogTxtBesideProgram()
@@ -145,7 +146,7 @@ public class DataLibraryTests
         Assert.DoesNotContain(marker, LogText());
     }
 
-    // ---- L4/L5 connection setup and the SQL side without a server ----
+    // ---- connection setup and the SQL side without a server ----
 
     [Fact]
     public void ConnectionInfos_ComeFromSettingsFileWithDecryptedPasswordAndMaskedCopy()
@@ -258,7 +259,7 @@ public class DataLibraryTests
         Assert.Equal(kept, LogText().Contains("SessionID=" + session.SessionId));
     }
 
-    // ---- L10 helpers ----
+    // ---- helpers ----
 
     [Fact]
     public void TextHelper_CutsEscapesAndRenames()

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Tests
 {
-    // L6-L8 の、ディレクトリ サーバーなしで動く部分
+    // ディレクトリ検索と共有パスの、ディレクトリ サーバーなしで動く部分
     public class DirectoryShareTests
     {
         internal static AccountQuery Query(string filter)
@@ -20,7 +20,7 @@ namespace Tests
             return options;
         }
 
-        // L6: 空・不正・既知・BUILTIN・名前の分からない SID は、ディレクトリを呼ばずに答える
+        // 空・不正・既知・BUILTIN・名前の分からない SID は、ディレクトリを呼ばずに答える
         [Theory]
         [InlineData("", LookupStatus.Empty, "", false, false, null)]
         [InlineData(@"a\b\c", LookupStatus.Invalid, @"a\b\c", false, false, null)]
@@ -75,7 +75,7 @@ namespace Tests
             Assert.NotSame(first, ConnectionCache.GetAccountByPath(Query("Everyone"), Options("B")));
         }
 
-        // L7: CN の SID は既知の名前に、それ以外の CN はそのまま
+        // CN の SID は既知の名前に、それ以外の CN はそのまま
         [Theory]
         [InlineData("CN=S-1-1-0,CN=ForeignSecurityPrincipals,DC=corp,DC=local", "Everyone")]
         [InlineData("CN=S-1-5-21-9-9-9-500,CN=ForeignSecurityPrincipals,DC=corp", "S-1-5-21-9-9-9-500")]
@@ -109,7 +109,7 @@ namespace Tests
             Assert.Equal(name, AdSearcher.GetFullAccountTypeName(accountType, groupType));
         }
 
-        // L8: UNC パス
+        // UNC パス
         [Theory]
         [InlineData(@"\\srv\share\dir\", @"\\srv\share", @"\\srv\share\dir", "share")]
         [InlineData(@"\\srv\share", @"\\srv\share", @"\\srv\share", "share")]

@@ -7,9 +7,9 @@ using static Tests.DirectoryShareTests;
 
 namespace Tests
 {
-    // L6, L7 against the Active Directory stand-in: stubs/ldap's slapd (stubs/ldap/start.sh) behind
-    // stubs/System.DirectoryServices. Domain EXAMPLE (DC=example,DC=local); this computer's local
-    // accounts under WinNT://WORKGROUP/<computer>.
+    // Directory lookups and search helpers against the Active Directory stand-in: stubs/ldap's
+    // slapd (stubs/ldap/start.sh) behind stubs/System.DirectoryServices. Domain EXAMPLE
+    // (DC=example,DC=local); this computer's local accounts under WinNT://WORKGROUP/<computer>.
     public class DirectoryStandInTests
     {
         private const string DomainSid = "S-1-5-21-1004336348-1177238915-682003330";

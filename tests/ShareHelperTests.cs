@@ -8,7 +8,7 @@ using Xunit;
 namespace App.Data.Tests
 {
 	/// <summary>
-	/// ShareHelper のネットワーク呼び出し (L8, L9)。mono では netapi32 / mpr の代わりに
+	/// ShareHelper のネットワーク呼び出し。mono では netapi32 / mpr の代わりに
 	/// stubs/netapi の libnetapi.so が、出力フォルダの smb.conf (stubs/netapi/smb.conf) から答える。
 	/// </summary>
 	public class ShareHelperTests
