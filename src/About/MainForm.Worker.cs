@@ -95,7 +95,7 @@ namespace App.About
 
                 // Running is set from the worker, once it is actually executing, through the same
                 // callback used for progress.
-                ESAFormSub(MessageKind.ShowActionView, (object)FormState.Running);
+                ESAFormSub(MessageKind.ShowActionView, FormState.Running);
 
                 // 圧縮
                 if (IsArchiving)
@@ -119,7 +119,7 @@ namespace App.About
             {
                 // A crypto failure during the run is reported as a wrong password, with the
                 // library message added.
-                ESAFormSub(MessageKind.ShowMessageBox, "復号化できません。パスワードに誤りがあります。\r\n(" + ce.Message.ToString() + ")");
+                ESAFormSub(MessageKind.ShowMessageBox, "復号化できません。パスワードに誤りがあります。\r\n(" + ce.Message + ")");
             }
             catch (Exception e)
             {

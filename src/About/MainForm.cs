@@ -238,7 +238,7 @@ namespace App.About
                 }
                 catch (Exception ex)
                 {
-                    MessageBox.Show(this, ex.Message.ToString(), AppTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    MessageBox.Show(this, ex.Message, AppTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
             }
 
@@ -309,7 +309,7 @@ namespace App.About
                 }
                 catch (Exception ex)
                 {
-                    MessageBox.Show(this, ex.Message.ToString(), AppTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    MessageBox.Show(this, ex.Message, AppTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
             }
 

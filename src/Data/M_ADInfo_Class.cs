@@ -615,7 +615,7 @@ namespace App.Data {
                 else
                 {
                     DirectoryAccount found = AccountResolver.GetNTAccountPropertyByCN(AccountResolver.NameFormat.Default, key);
-                    keyCache[(Object)key.Row] = found;
+                    keyCache[key.Row] = found;
                     account = found;
                 }
                 return account;
@@ -648,7 +648,7 @@ namespace App.Data {
                 else
                 {
                     DirectoryAccount found = AccountResolver.GetNTAccountPropertyByNTAccount(AccountResolver.NameFormat.Default, query, options);
-                    pathCache[(Object)cacheKey] = found;
+                    pathCache[cacheKey] = found;
                     account = found;
                 }
                 return account;
