@@ -176,7 +176,7 @@ namespace App.About
                         SetActionView(FormState.Idle);
                         break;
                     }
-                case MessageKind.ShowFileBar:                    //ファイル単位プログレスバー表示
+                case MessageKind.ShowFileBar:                  //ファイル単位プログレスバー表示
                     {
                         int Value = (int)args;
 
@@ -194,7 +194,7 @@ namespace App.About
                         }
                         break;
                     }
-                case MessageKind.ShowTotalBar:                    //合計プログレスバー表示
+                case MessageKind.ShowTotalBar:                 //合計プログレスバー表示
                     {
                         int Value = (int)args;
 
